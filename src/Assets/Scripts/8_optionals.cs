@@ -1,0 +1,873 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+
+[RequireComponent (typeof(GamePlayHandler))]
+public class OnceBonusDistance : MonoBehaviour
+{
+
+    [HideInInspector]
+    public int  QueuedPoints ;
+    private bool  dbOne ;
+    private bool  bdTwo ;
+    private bool  dbThree ;
+    private bool  dbFour ;
+    private bool  dbFive ;
+    private bool  dbSix ;
+
+    GamePlayHandler gp ;
+
+    void Start()
+    {
+        gp = GetComponent<GamePlayHandler>() ;
+    
+    }
+
+    void Update()
+    {
+        // FirstCheck
+        if (!dbOne && gp.RawDistanceCovered > 750) {
+            dbOne = true ;
+            QueuedPoints = 500 ;
+            gp.throwOutMessage("+500" + (gSys.Info.SysLang == "German"? " Distanz" : " Distance") + " Bonus", true);
+        }
+
+        // SecondCheck
+        if (!bdTwo && gp.RawDistanceCovered > 1500) {
+            bdTwo = true ;
+            QueuedPoints = 1500 ;
+            gp.throwOutMessage("+1.500" + (gSys.Info.SysLang == "German"? " Distanz" : " Distance") + " Bonus", true);
+        }
+
+        // ThirdCheck
+        if (!dbThree && gp.RawDistanceCovered > 2500) {
+            dbThree = true ;
+            QueuedPoints = 4000 ;
+            gp.throwOutMessage("+4.000" + (gSys.Info.SysLang == "German"? " Distanz" : " Distance") + " Bonus", true);
+        }
+    
+        // ForthCheck
+        if (!dbFour && gp.RawDistanceCovered > 3500) {
+            dbFour = true ;
+            QueuedPoints = 6000 ;
+            gp.throwOutMessage("+6.000" + (gSys.Info.SysLang == "German"? " Distanz" : " Distance") + " Bonus", true);
+        }
+
+        // FifthCheck
+        if (!dbFive && gp.RawDistanceCovered > 4750) {
+            dbFive = true ;
+            QueuedPoints = 9000 ;
+            gp.throwOutMessage("+9.000" + (gSys.Info.SysLang == "German"? " Distanz" : " Distance") + " Bonus", true);
+        }
+	
+		// SixthCheck
+		if (!dbSix && gp.RawDistanceCovered > 6000) {
+			dbSix = true ;
+			QueuedPoints = 12000 ;
+			gp.throwOutMessage("+12.000" + (gSys.Info.SysLang == "German"? " Distanz" : " Distance") + " Bonus", true);
+		}
+    }
+
+
+}
+
+
+
+
+
+
+
+
+[RequireComponent (typeof(GamePlayHandler))]
+public class OnceBonusOvertake : MonoBehaviour
+{
+    [HideInInspector]
+    public List<int>  overtakedCarsQueue = new List<int>() ;
+    [HideInInspector]
+    public int  QueuedPoints ;
+    private bool unqueueOvertakeIDs;
+    Range  passHitRange = new Range(){ Min = 0.1f, Max = 1.4f}  ;
+    private bool  DE ;
+    private int skillPower ;
+
+    GamePlayHandler gp ;
+    Transform pRayFL ;
+    Transform pRayFR  ;
+
+    void Start()
+    {
+        gp = GameObject.FindObjectOfType<GamePlayHandler>().GetComponent<GamePlayHandler>() ;
+        skillPower = gPlayer.Current.SkillLevel(SkillNames.LuckyOvertake) ;
+
+		pRayFL = gp.pGet.forcePoints[2] ;
+		pRayFR = gp.pGet.forcePoints[3] ;
+        DE = gSys.Info.SysLang == "German" ;
+    }
+
+    void FixedUpdate()
+    {
+        try {
+            bonusForPassing(pRayFL.position, -pRayFL.right);
+            bonusForPassing(pRayFR.position, pRayFR.right);
+        } catch { 
+            Debug.LogWarning("[OnceBonusOvertake]: Reference exception was catched."); 
+        }
+    }
+
+    void bonusForPassing(Vector3 origine, Vector3 dir)
+    {
+        RaycastHit  hit;
+        if (QueuedPoints == 0 && gp.pKmh > 50 && !gp.pGet.immun && Physics.Raycast(origine, dir, out hit, 5)
+        && passHitRange.InsideIncl(hit.distance) && hit.collider
+        && hit.collider.transform.parent
+        && hit.collider.transform.parent.GetComponent<NpcDefault>()
+        && !overtakedCarsQueue.Contains(hit.collider.transform.parent.GetComponent<NpcDefault>().uid))
+        {
+
+            // Cache overtaken npc
+            overtakedCarsQueue.Add ( hit.collider.transform.parent.GetComponent<NpcDefault>().uid );
+
+            // Calculations ...
+            float disRatMe = 1.4f - hit.distance ;
+
+            if (gp.pKmh < 70)
+            {
+                float me = gp.pKmh * 0.20f;
+                float adds = me + me * disRatMe;
+                float cont = criticalOvertake(adds);
+                QueuedPoints = Mathf.RoundToInt(adds + cont) ;
+                gp.throwOutMessage("+" + Mathf.Round(adds + cont) + (DE? " Überholbonus" : " Overtake"), true, cont > 0);
+            }
+            else if (gp.pKmh < 120)
+            {
+                float me = gp.pKmh * 0.25f;
+                float adds = me + me * disRatMe;
+                float cont = criticalOvertake(adds);
+                QueuedPoints = Mathf.RoundToInt (adds + cont) ;
+                gp.throwOutMessage("+" + Mathf.Round(adds + cont) + (DE? " Überholbonus" : " Overtake"), true, cont > 0);
+            }
+            else if (gp.pKmh < 180)
+            {
+                float me = gp.pKmh * 0.5f;
+                float adds = me + me * disRatMe;
+                float cont = criticalOvertake(adds);
+                QueuedPoints = Mathf.RoundToInt (adds + cont) ;
+                gp.throwOutMessage("+" + Mathf.Round(adds + cont) + (DE? " Überholbonus" : " Overtake"), true, cont > 0);
+            }
+            else if (gp.pKmh < 200)
+            {
+                float me = gp.pKmh * 0.75f;
+                float adds = me + me * disRatMe;
+                float cont = criticalOvertake(adds);
+                QueuedPoints = Mathf.RoundToInt (adds + cont) ;
+                gp.throwOutMessage("+" + Mathf.Round(adds + cont) + (DE? " Überholbonus" : " Overtake"), true, cont > 0);
+            }
+            else
+            {
+                float me = gp.pKmh * 1.5f;
+                float adds = me + me * disRatMe;
+                float cont = criticalOvertake(adds);
+                QueuedPoints = Mathf.RoundToInt (adds + cont) ;
+                gp.throwOutMessage("+" + Mathf.Round(adds + cont) + (DE? " Überholbonus" : " Overtake"), true, cont > 0);
+            }
+        }
+
+        //Unqueue Handler
+        if (!unqueueOvertakeIDs){
+          unqueueOvertakeIDs = true;
+          StartCoroutine(unqueueNpcUID());
+        }
+    }
+
+    IEnumerator unqueueNpcUID(){
+        while(unqueueOvertakeIDs) {
+          yield return new WaitForSeconds(12f);
+          int length = overtakedCarsQueue.Count;
+          if(length > 0) {
+            if(length > 20) {
+              overtakedCarsQueue.RemoveRange(0, 10);
+            }else {
+              overtakedCarsQueue.RemoveAt(0);
+            }
+          }
+        }
+    }
+
+    //Critical Passing
+    float criticalOvertake(float value)
+    {
+        float skillvalue = gSkillReg.Skills[SkillNames.LuckyOvertake].Factor;
+        float calclucky = skillvalue * skillPower; // Value * Power%
+        float calcref = 100000f * (calclucky / 100f) ;
+
+        if (UnityEngine.Random.Range (0F, 100000F) < calcref){ 
+            return value;
+        }else{
+            return 0;
+        }
+    }
+}
+
+
+
+
+
+
+
+[RequireComponent (typeof(GamePlayHandler))]
+public class OnceBonusTime : MonoBehaviour
+{
+    [HideInInspector]
+    public int  QueuedPoints;
+    private bool  tbOne ;
+    private bool  tbTwo ;
+    private bool  tbThree ;
+    private bool  tbFour ;
+    private bool  tbFive ;
+    private bool  tbSix ;
+    GamePlayHandler gp ;
+
+    void Start()
+    {
+        gp = GetComponent<GamePlayHandler>() ;
+    }
+
+    void Update()
+    {
+        // FirstCheck
+        if (!tbOne && gp.RawTimeDriven == 60) {
+            tbOne = true ;
+            QueuedPoints = 1000 ;
+            gp.throwOutMessage("+1.000" + (gSys.Info.SysLang == "German"? " Zeit" : " Time") + " Bonus", true);
+        }
+        
+        // SecondCheck
+        if (!tbTwo && gp.RawTimeDriven == 90) {
+            tbTwo = true ;
+            QueuedPoints = 3000 ;
+            gp.throwOutMessage("+2.000" + (gSys.Info.SysLang == "German"? " Zeit" : " Time") + " Bonus", true);
+        }
+        
+        // ThirdCheck
+        if (!tbThree && gp.RawTimeDriven == 120) {
+            tbThree = true ;
+            QueuedPoints = 6000 ;
+            gp.throwOutMessage("+4.000" + (gSys.Info.SysLang == "German"? " Zeit" : " Time") + " Bonus", true);
+        }
+
+        // ForthCheck
+        if (!tbFour && gp.RawTimeDriven == 180) {
+            tbFour = true ;
+            QueuedPoints = 9500 ;
+            gp.throwOutMessage("+9.500" + (gSys.Info.SysLang == "German"? " Zeit" : " Time") + " Bonus", true);
+        }
+
+        // FifthCheck
+        if (!tbFive && gp.RawTimeDriven == 240) {
+            tbFive = true ;
+            QueuedPoints = 12000 ;
+            gp.throwOutMessage("+20.000" + (gSys.Info.SysLang == "German"? " Zeit" : " Time") + " Bonus", true);
+        }
+        
+        // SixthCheck
+        if (!tbSix && gp.RawTimeDriven == 300) {
+            tbSix = true ;
+            QueuedPoints = 18000 ;
+            gp.throwOutMessage("+45.000" + (gSys.Info.SysLang == "German"? " Zeit" : " Time") + " Bonus", true);
+        }
+    }
+}
+
+
+
+
+
+
+
+
+
+
+
+public class Optionals : MonoBehaviour {
+
+    [HideInInspector]
+    public bool Freezed = true;
+
+    public enum OptionalTypes
+    {
+        Timer,
+        SpeedLimit,
+        ReachSpeedLimit,
+        LifeLimit,
+        LifePerfect,
+        HighspeedOnce,
+        HighspeedByDistance,
+        HighspeedByTime,
+        NotOpposite,
+        OppositeByDistance,
+        OppositeByTime
+    };
+
+	public OptionalTypes Type;
+	[HideInInspector]
+	public bool Violated;
+	[HideInInspector]
+	public bool Success;
+	[HideInInspector]
+	public bool ColorCapable;
+	[HideInInspector]
+	public bool Violateable;
+    [HideInInspector]
+    public bool Stop;
+
+
+	// Slots
+	// Type:Numbers
+	public float TimersTime = 60.0f;
+	public float SpeedLimit = 60;
+	public int MaxLifeLost = 18;
+	public float HighspeedSpeed = 0.8f;
+	public float HighspeedDistance = 1500;
+	public float HighspeedTime = 30;
+	public float OppositeDistance = 1500;
+	public float OppositeTime = 30;
+
+	// Internal Helpers
+	private bool timeOffsetUpToDate = false;
+   public float valueCache = 0.1f;
+	private float timeOffset = 0;
+	private float timeCache = 0;
+	private float violanceTresholdTime = 0;
+	public float cleanValue;
+	[HideInInspector]
+	public string message;
+	[HideInInspector]
+	public string unit;
+	[HideInInspector]
+	public string cleanMessage;
+ 
+
+	// Other
+	GamePlayHandler gp;
+    
+    /// <summary>
+    /// Init routine a bit convenient stuff
+    /// </summary>
+    void Awake()
+    {
+        float newHighspeedSpeed = Mathf.Ceil(gCarReg.CarsByName [gPlayer.Current.Car].KmhLimit * HighspeedSpeed);
+        HighspeedSpeed = newHighspeedSpeed;
+        string suffixText;
+        string suffixUnit;
+        string untextSuffix;
+        string ununitSuffix ;
+
+        switch (Type)
+        {
+            case OptionalTypes.Timer:
+                var timeSpan = TimeSpan.FromSeconds(TimersTime);
+                var seconds = (timeSpan.Seconds > 0) ? timeSpan.Seconds + "s" : string.Empty;
+                var minutes = (timeSpan.Minutes > 0) ? timeSpan.Minutes + (seconds.Length > 1 ? "m " : "min") : string.Empty;
+                suffixText = "Finish the mission within \n" + minutes + seconds +"."; 
+                suffixUnit = "Absolviere die Mission in-\nnerhalb von " + minutes + seconds +".";
+                untextSuffix = "sec"; 
+                ununitSuffix = "s";
+                Success = ColorCapable = Violateable = true;
+                break;
+
+            case OptionalTypes.SpeedLimit:
+                suffixText = "Do not drive faster than \n" + SpeedLimit + " kmh."; 
+                suffixUnit = "Fahre nicht schneller als \n" + SpeedLimit +" Kmh.";
+                untextSuffix = "sec"; 
+                ununitSuffix = "s";
+                Success = ColorCapable = Violateable = true;
+                break;
+
+            case OptionalTypes.ReachSpeedLimit:
+                suffixText = "Reach and keep driving at \n" + SpeedLimit + " kmh."; 
+                suffixUnit = "Erreiche und halte für kurze \nZeit " + SpeedLimit + " kmh.";
+                untextSuffix = ""; 
+                ununitSuffix = "";
+                ColorCapable = false;
+                Violateable = false;
+                break;
+
+            case OptionalTypes.LifeLimit:
+                suffixText = "Don't take more than " + MaxLifeLost + "\n damage.";
+                suffixUnit = "Vermeide mehr als " + MaxLifeLost + "\n Schadenspunkte."; 
+                untextSuffix = ""; 
+                ununitSuffix = "";
+                Success = true;
+                ColorCapable = true;
+                Violateable = true;
+                break;
+
+            case OptionalTypes.LifePerfect:
+                suffixText = "Do not take any damage.";
+                suffixUnit = "Vermeide jeglichen Schaden."; 
+                untextSuffix = ""; 
+                ununitSuffix = "";
+                Success = true;
+                Violateable = true;
+                ColorCapable = false;
+                break;
+
+            /* Highspeedlimiting check */
+
+            case OptionalTypes.HighspeedOnce:
+                suffixText = "Reach the car's speed\nmaximum."; 
+                suffixUnit = "Erreiche die Maximalge-\nschwindigkeit deines Autos.";
+                untextSuffix = "";
+                ununitSuffix = "";
+                ColorCapable = false;
+                Violateable = false;
+                break;
+
+            case OptionalTypes.HighspeedByDistance:                
+                suffixText = "Drive faster than " + HighspeedSpeed + " kmh\nfor " + (HighspeedDistance < 1000 ? HighspeedDistance.ToString() + "m" : (HighspeedDistance / 1000f).ToString("N1")+"km") + ".";
+                suffixUnit = "Fahre über " + (HighspeedDistance < 1000 ? HighspeedDistance.ToString() + "m" : (HighspeedDistance / 1000f).ToString("N1")+"km") + " schneller\nals " + HighspeedSpeed + " kmh.";
+                untextSuffix = "m";
+                ununitSuffix = "m";
+                ColorCapable = true;
+                Violateable = false;
+                break;
+
+            case OptionalTypes.HighspeedByTime:
+                suffixText = "Drive " + HighspeedTime + "sec faster\nthan " + HighspeedSpeed + " kmh."; 
+                suffixUnit = "Fahre insgesamt " + HighspeedTime + "s\nschneller als " + HighspeedSpeed + " kmh."; 
+                untextSuffix = "sec";  
+                ununitSuffix = "s";
+                ColorCapable = true;
+                Violateable = false;
+                break;
+
+            /* Watch out for opposite lane optionals */
+
+            case OptionalTypes.NotOpposite:
+                suffixText = "Do not touch the opposite\nlane."; 
+                suffixUnit = "Fahre nicht auf die\nGegenspur.";
+                untextSuffix = ""; 
+                ununitSuffix = "";
+                Success = Violateable = ColorCapable = true;
+                break;
+            
+            case OptionalTypes.OppositeByDistance:                
+                suffixText = "Drive for " + OppositeDistance + "m on the\nopposite lane."; 
+                suffixUnit = "Fahre über " + OppositeDistance + "m auf\nder Gegenspur.";
+                untextSuffix = "m"; 
+                ununitSuffix = "m";
+                ColorCapable = true;
+                Violateable = false;
+                break;
+
+            case OptionalTypes.OppositeByTime:
+                suffixText = "Drive " + OppositeTime + "sec on the\nopposite lane."; 
+                suffixUnit = "Fahre insgesamt " + OppositeTime + "s auf\nder Gegenspur."; 
+                untextSuffix = "sec"; 
+                ununitSuffix = "s";
+                ColorCapable = true;
+                Violateable = false;
+                break;
+
+            default:
+                suffixText = "Condition text mismatch."; 
+                suffixUnit = "Ungültige Bedingung.";  
+                untextSuffix = ""; 
+                ununitSuffix = "";
+                ColorCapable = Violateable = false;
+                break;
+        }   
+
+        message = gSys.Info.SysLang == "German" ? suffixUnit : suffixText;
+        unit = gSys.Info.SysLang == "German" ? ununitSuffix : untextSuffix;
+    }
+
+	//	Shortcutcases
+	void Start ()
+	{
+		if (!gp) {
+			gp = GameObject.Find ("Supervisor").GetComponent<GamePlayHandler>();
+		}
+			timeOffset = Time.time;
+
+	}
+
+	//	Routinemode on switch
+	void Update () {
+
+		if (!Freezed) {
+        switch (Type)
+			{
+				case OptionalTypes.Timer:
+				conditionTimer();
+				break;
+
+				case OptionalTypes.SpeedLimit:
+				conditionSpeedLimit();
+				break;
+
+				case OptionalTypes.ReachSpeedLimit:
+				conditionReachSpeedLimit();
+				break;
+
+				case OptionalTypes.LifeLimit:
+				conditionLifeLimit();
+				break;
+
+				case OptionalTypes.LifePerfect:
+				conditionLifePerfect();
+				break;
+
+				/* Highspeedlimiting check */
+
+				case OptionalTypes.HighspeedOnce:
+				conditionHighspeedOnce();
+				break;
+
+				case OptionalTypes.HighspeedByDistance:
+				conditionHighspeedByDistance();
+				break;
+
+				case OptionalTypes.HighspeedByTime:
+				conditionHighspeedByTime();
+				break;
+
+				/* Watch out for opposite lane optionals */
+				
+				case OptionalTypes.NotOpposite:
+				conditionNotOpposite();
+				break;
+				
+				case OptionalTypes.OppositeByDistance:
+				conditionOppositeByDistance();
+				break;
+				
+				case OptionalTypes.OppositeByTime:
+				conditionOppositeByTime();
+				break;
+			}
+			
+		}
+	}
+
+	/*
+	 * Timer Function
+	 */
+
+	float getTimeOffset(){
+		return Time.time;
+	}
+
+	void conditionTimer ()
+	{
+		valueCache = TimersTime - (Time.time - timeOffset);
+		var cleanValueCache = (1 - (valueCache / TimersTime) - 0.5f) * 2;
+		cleanValue = cleanValueCache;
+
+		TimeSpan t = TimeSpan.FromSeconds(valueCache);
+		cleanMessage = t.Minutes+"m "+t.Seconds+"s";
+
+		if (valueCache <= 0) {
+			Success = false;
+			cleanMessage = gSys.Info.SysLang == "German" ? "Zeit abgelaufen" : "Timer Failed";
+			this.Violated = true;
+			Freezed = true;
+			}
+
+        if (Stop){
+            cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+            Success = true;
+            Freezed = true;
+        }
+	}
+
+	/*
+	* Speed limit
+	*/
+	
+	void conditionSpeedLimit ()
+	{
+		var valueCache = gp.pKmh;
+
+		if (valueCache > SpeedLimit) {
+			if (timeOffsetUpToDate == false) {
+				timeOffset = getTimeOffset ();
+				timeOffsetUpToDate = true;
+			} else {
+				violanceTresholdTime = Time.time - timeOffset;
+			}
+		} else
+			timeOffsetUpToDate = false;
+
+		var cleanValueCache = (((valueCache / SpeedLimit) - 0.75f) * 4);
+		cleanValue = cleanValueCache;
+		if (cleanValueCache < 0.3f) cleanMessage = "SPEED OK";
+		else if (cleanValueCache < 0.6f)  cleanMessage = "MIND THE LIMIT";
+		else cleanMessage = "SLOW DOWN";
+			
+		if (violanceTresholdTime > 3) {
+			Success = false;
+			cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
+			Violated = true;
+			Freezed = true;
+			}
+
+        if (Stop){
+            cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+            Success = true;
+            Freezed = true;
+        }
+	}
+	
+	/*
+	 * Reach speed limit
+	*/
+	
+	void conditionReachSpeedLimit ()
+	{
+		//Reach the limit
+		if (valueCache < gp.pKmh) {
+			valueCache = gp.pKmh;
+		}
+
+		if (valueCache > SpeedLimit){
+			cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+			Success = true;
+			Freezed = true;
+		}
+
+        if (Stop){
+            Success = false;
+            cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
+            Violated = true;
+            Freezed = true;
+        }
+	}
+
+	/*
+	 * Life Limit
+	*/
+	
+	void conditionLifeLimit ()
+	{
+		if (gp.optDamage > 0){
+			valueCache += gp.optDamage;
+			gp.optDamage = 0;
+		}
+
+		cleanValue = valueCache / MaxLifeLost;
+		cleanMessage = Mathf.RoundToInt(MaxLifeLost - valueCache) + (gSys.Info.SysLang == "German" ? " verbleibend" : " remaining");
+
+		if (valueCache > MaxLifeLost) {
+			Success = false;
+			cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
+			Violated = true;
+			Freezed = true;
+			}
+
+        if (Stop){
+            cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+            Success = true;
+            Freezed = true;
+        }
+	}
+	
+	/*
+	* Life Perfect
+	*/
+	
+	void conditionLifePerfect ()
+	{
+		if (gp.optDamage > 0) {
+			Success = false;
+			cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
+			Violated = true;
+			Freezed = true;
+			}
+
+        if (Stop){
+            cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+            Success = true;
+            Freezed = true;
+        }
+	}
+
+	/*
+	* Highspeed Once
+	*/
+	
+	void conditionHighspeedOnce ()
+	{
+		if (valueCache < gp.pKmh)
+			valueCache = gp.pKmh;
+
+		if (valueCache > gp.pGet.maxKmh) {
+			cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+			Success = true;
+			Freezed = true;
+			}
+
+        if (Stop){
+            Success = false;
+            cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
+            Violated = true;
+            Freezed = true;
+        }
+	}
+
+	/*
+	* Highspeed By Distance
+	*/
+	
+	void conditionHighspeedByDistance ()
+	{
+       valueCache += gp.pKmh > HighspeedSpeed ? gp.distThisFrame : 0;
+       cleanMessage = (HighspeedDistance - valueCache).ToString("N0") + " m";
+
+		if (valueCache >= HighspeedDistance) {
+			cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+			Success = true;
+			Freezed = true;
+			}
+
+        if (Stop){
+            Success = false;
+            cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
+            Violated = true;
+            Freezed = true;
+        }
+	}
+
+	/*
+	* Highspeed By Time
+	*/
+	
+	void conditionHighspeedByTime ()
+	{
+		var thstime = Time.time - timeOffset;
+		valueCache += gp.pKmh > HighspeedSpeed ? thstime - timeCache : 0;
+		timeCache = thstime;		
+		cleanMessage = (HighspeedTime - valueCache).ToString("N0") + " sec";
+		
+		if (valueCache >= HighspeedTime) {
+			cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+			Success = true;
+			Freezed = true;
+			}
+
+        if (Stop){
+            Success = false;
+            cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
+            Violated = true;
+            Freezed = true;
+        }
+	}
+
+	/*
+	* not Opposite
+	*/
+	
+	void conditionNotOpposite ()
+	{
+		oppositeCheck ();
+		
+		if (violanceTresholdTime > 1.5f) {
+            Success = false;
+            Violated = true;
+            Freezed = true;
+        }
+
+		cleanValue = violanceTresholdTime / 1.5f;
+		cleanMessage = cleanValue > 0.3f ? gSys.Info.SysLang == "German" ? "ACHTUNG" : "CAUTION" : "OK";
+
+		if (cleanValue >= 1) {
+            Success = false;
+            cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
+            Violated = true;
+            Freezed = true;
+            }
+
+        if (Stop){
+            cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+            Success = true;
+            Freezed = true;
+        }
+	}
+	
+	/*
+	* OrposityByDistance
+	*/
+	
+	void conditionOppositeByDistance ()
+	{
+		oppositeCheck ();		
+		valueCache += violanceTresholdTime > 0 ? gp.distThisFrame : 0;
+		cleanMessage = (OppositeDistance - valueCache).ToString("N0") + " m";
+
+        if (valueCache >= OppositeDistance) {
+            cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+            Success = true;
+            Freezed = true;
+        }
+
+		if (Stop){
+            Success = false;
+            cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
+            Violated = true;
+            Freezed = true;
+        }
+    }
+	
+	/*
+	* OrpositeByTime
+	*/
+	
+	void conditionOppositeByTime ()
+	{
+		oppositeCheck ();		
+		var thstime = Time.time - timeOffset;
+		valueCache += violanceTresholdTime > 0 ? thstime - timeCache : 0;
+		timeCache = thstime;		
+		cleanMessage = (OppositeTime - valueCache).ToString("N1") + " sec";
+
+        if (valueCache > OppositeTime) {
+            cleanMessage = gSys.Info.SysLang == "German" ? "ERFOLGREICH" : "SUCCESS";
+            Success = true;
+            Freezed = true;
+		}
+
+        if (Stop){
+            Success = false;
+            cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
+            Violated = true;
+            Freezed = true;
+        }
+	}
+
+	/*
+	* Helper DIR Check
+	*/
+
+	void oppositeCheck(){
+		
+		bool opposite;
+		RaycastHit hit;
+
+        if (Physics.Raycast(gp.pTrans.position + Vector3.up * 1, Vector3.up, out hit, 50f))
+        {
+            opposite = hit.collider && Vector3.Angle(hit.collider.transform.forward, gp.pTrans.forward) > 89;
+        }
+        else
+        {
+            opposite = false;
+        }
+
+		if (hit.collider && hit.collider.tag != "DirCheckKept") {
+			if (opposite) {
+				violanceTresholdTime += Time.deltaTime;
+			}else
+				violanceTresholdTime = 0;
+		}else violanceTresholdTime = 0;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UiBuilder : MonoBehaviour {
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
