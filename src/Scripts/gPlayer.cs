@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using TileSet;
 
 public static class gPlayer {
 	

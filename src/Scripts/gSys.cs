@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using TileSet;
 
 [System.Serializable] public struct Range { 
 	public float Min; 

@@ -20,6 +20,8 @@ public enum SkillNames
     mExpress,
     mChauffeur,
     mHeavy,
-    mTraining
+    mTraining,
+
+    NONE = 100
 
 }

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public enum CarName
 {
+	None = 0,
+
 	//Common
 	Civic86 = 100,
 	GMK2 = 105,
