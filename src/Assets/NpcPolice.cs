@@ -218,7 +218,7 @@ public class NpcPolice : MonoBehaviour
 			if (currenTile) {
 				int slot = 0;
 				// move forward
-				if (currenTile._WayData.wayChainLinksList.Count > 0) {
+				if (currenTile.AllWaypoints.Count > 0) {
 					if (waypoint) {
 						if (waypoint.NextChainLink) {
 							waypoint = waypoint.NextChainLink;
@@ -229,8 +229,8 @@ public class NpcPolice : MonoBehaviour
 						}
 					} else {
 						// grab first 'free' waypoint
-						for (int i = 0; i < currenTile._WayData.wayChainLinksList.Count; i++) {
-							NpcWaypoint currentT = currenTile._WayData.wayChainLinksList[i];
+						for (int i = 0; i < currenTile.AllWaypoints.Count; i++) {
+							NpcWaypoint currentT = currenTile.AllWaypoints[i];
 							if (!currentT.locked) {
 								waypoint = currentT;
 								waypoint.locked = true;

@@ -242,7 +242,7 @@ public class MissionHandler : MonoBehaviour {
 		StartCoroutine(shwubble(FieldObjective.Container[0].transform,new Vector2(0,-0.03f),true));
 		
 		//conditional display
-		if(currentObjective.Condition != Objective.conditions.none){
+		if(currentObjective.Condition != Objective.ConditionTypes.None){
 			StartCoroutine(shwubble(FieldCondition.Mover.transform,FieldCondition.Origine, false));
 			optionalHeightAdd = currentObjective.conRequireXlField ? 0.22f : 0.18f;
 			

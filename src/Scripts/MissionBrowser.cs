@@ -27,9 +27,9 @@ public class MissionBrowser : MonoBehaviour
 	int								targetSlot					= 0;
 	int								targetRarity				= 0;
 	float							moneyCountOffset			= 0;
-	CarName							SeatCar						= CarName.corvette;
-	CarName							bonusCarName				= CarName.corvette;
-	SkillNames						relatedSkill				= SkillNames.none;
+	CarName							SeatCar						= CarName.None;
+	CarName							bonusCarName				= CarName.None;
+	SkillNames						relatedSkill				= SkillNames.NONE;
 	CarCategory						SeatCat						= CarCategory.Common;
 	MissionProperties				targetMission				= null;
 	MissionBrowserDialog			dialog						= null;
@@ -239,7 +239,7 @@ public class MissionBrowser : MonoBehaviour
 	{
 		bool doCapableCheck					= requiresCapableCheck && atSlot <= 3;
 		CarCategory category				= CarCategory.Common;
-		CarName bonus						= CarName.corvette;
+		CarName bonus						= CarName.None;
 		int rarity							= 0;
 		int index							= 0; // mission index
 		MissionProperties mission			= null;

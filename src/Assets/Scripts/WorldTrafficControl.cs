@@ -77,7 +77,7 @@ public class WorldTrafficControl : MonoBehaviour {
 	}
 	
 	bool laneDirectionOk(float newY) {
-		if (gp.currentTile && gp.currentTile.type != RoadType.Intersection) {
+		if (gp.currentTile && gp.currentTile.type != TileProperties.TileType.Intersection) {
 			return newY != lastDir;
 		} else {
 			return true;

@@ -562,7 +562,7 @@ public class GamePlayHandler:MonoBehaviour
 		this.gmc.PlaySound (2);
 	}
 	
-	public void throwOutMessage (string msg, bool bonus, bool critical)
+	public void throwOutMessage (string msg, bool bonus, bool critical = false)
 	{ 
 		GameObject go = new GameObject ("msg");
 		go.transform.position = this.pTrans.position;

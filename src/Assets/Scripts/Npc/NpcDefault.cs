@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using com.ootii.Geometry;
 
 [RequireComponent(typeof(NpcEngine))]
 public class NpcDefault : MonoBehaviour

@@ -585,7 +585,7 @@ public class GarageController : MonoBehaviour
       new Vector3(.5f, .6f, 0f), Quaternion.identity) as GameObject;
 
     MatBody.SetTexture("_Cube",
-      car.Shade == GarageCar.ShadingTypes.Special ? HighGloss :
+      car.Shade == GarageCar.ShadingTypes.HighGloss ? HighGloss :
       car.Shade == GarageCar.ShadingTypes.Gloss ? Gloss : Matte);
 
     ResourceRequest bodyMap = Resources.LoadAsync<Texture>("PlayerTex/" +
