@@ -1,0 +1,32 @@
+// The player's command line: starts at the first scene and reads one command a line.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string prefs = "playerprefs.txt";
+		for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--prefs") prefs = args[i + 1];
+		Player.Start(prefs);
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			string[] word = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (word.Length == 0) continue;
+			string arg = word.Length > 1 ? word[1] : "";
+			Console.WriteLine("> " + line.Trim());
+			switch (word[0])
+			{
+				case "click": Player.Click(arg); break;
+				case "key": Player.Key(arg); break;
+				case "axis": string[] a = arg.Split(' '); Input.SetAxis(a[0], float.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+				case "wait": Player.Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+				case "screen": Console.Write(Player.Screen()); break;
+				case "quit": return 0;
+				default: Console.WriteLine("unknown command: " + word[0]); break;
+			}
+		}
+		return 0;
+	}
+}

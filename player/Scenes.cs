@@ -1,0 +1,179 @@
+// The scenes and prefabs that the game's code names, built with the fewest objects its scripts look up:
+// the scripts on objects named as the code finds them, a blank placeholder for each reference field
+// left empty (named after the field), GUI elements each on their own spot of the screen.
+// Scene and prefab files are not written; art is not made.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Scenes
+{
+	static int spot, sceneSpots;
+
+	public static readonly List<string> Names = new List<string> { "StartScene", "Loader_init", "Loader", "Menu_Main", "Menu_Garage", "Menu_Skills",
+		"Menu_Statistics", "Menu_Credits", "Menu_Missions", "CC_Endless", "Menu_Count_Endless", "Menu_Count_Missions" };
+
+	// ---- prefabs ----
+
+	public static void Setup()
+	{
+		spot = 0;
+		Application.Levels = Names.Concat(gMissionReg.Missions.Select(m => m.InternalSceneName)).ToList();
+		Engine.SceneBuilder = Build;
+		Engine.BuildingAssets = true;
+		try
+		{
+			MenuAudioControl audio = Script<MenuAudioControl>("audioMenu", true);
+			audio.gameObject.AddComponent<AudioSource>().loop = true;
+			Prefab("UI/Loader/audioMenu", audio);
+
+			UniversalDialog mode = Script<UniversalDialog>("ModeDialog");
+			mode.Buttons = new[] { Button(mode, "ButtonBack", 1), Button(mode, "ButtonEndless", 2), Button(mode, "ButtonMissions", 3) };
+			Prefab("UI/Dialogs/ModeDialog", mode);
+
+			UniversalDialog settings = Script<UniversalDialog>("Settings");
+			settings.Buttons = new[] { Button(settings, "ButtonBack", 1) };
+			settings.Switches = new[] { Switch(settings, "MenuMusic", 9), Switch(settings, "GameMusic", 10), Switch(settings, "QualityLow", 11), Switch(settings, "QualityHigh", 12) };
+			Prefab("UI/Dialogs/Settings", settings);
+
+			foreach (CarClass car in gCarReg.CarsByName.Values)
+			{
+				GarageCar model = Script<GarageCar>(car.loadingName, true);
+				model.CarsName = gCarReg.CarsByName.First(c => c.Value == car).Key;
+				model.Meshes = new[] { Object("Body", model.transform).AddComponent<MeshRenderer>() };
+				Resources.Register("PlayerMenu/" + car.loadingName, model.gameObject);
+			}
+		}
+		finally { Engine.BuildingAssets = false; }
+		sceneSpots = spot;
+	}
+
+	static void Prefab(string path, Component root) { Fill(root); Resources.Register(path, root.gameObject); }
+
+	static UniversalDialog.Button Button(UniversalDialog dialog, string name, int respond)
+	{
+		return new UniversalDialog.Button { Respond = respond, Texture = Texture(name, dialog.transform) };
+	}
+
+	// both states of a switch share one spot
+	static UniversalDialog.Switch Switch(UniversalDialog dialog, string name, int id)
+	{
+		GUITexture on = Texture(name + "On", dialog.transform);
+		GUITexture off = Texture(name + "Off", dialog.transform);
+		off.transform.position = on.transform.position;
+		return new UniversalDialog.Switch { Id = id, StateOn = on, StateOff = off };
+	}
+
+	// ---- scenes ----
+
+	static void Build(string name)
+	{
+		spot = sceneSpots;
+		switch (name)
+		{
+			case "StartScene":
+				Fill(Script<PolicyController>("PolicyController"));
+				break;
+			case "Loader_init":
+			case "Loader":
+				LoaderController loader = Script<LoaderController>("Loader");
+				loader.isInitializer = name == "Loader_init";
+				Animation icon = Object("Icon").AddComponent<Animation>();
+				icon.AddClip(new AnimationClip { name = "loader_icon_in" }, "loader_icon_in");
+				icon.AddClip(new AnimationClip { name = "loader_icon_loop" }, "loader_icon_loop");
+				loader.Icon = icon.transform;
+				Fill(loader);
+				if (loader.isInitializer) Script<LoaderInitializer>("Initializer").Loader = loader;
+				break;
+			case "Menu_Main":
+				MainMenu menu = Script<MainMenu>("MainMenu");
+				menu.VersionCode = "1.0";
+				Fill(menu);
+				Fade(menu.TipEarnings);
+				Fade(menu.TipEarningsText);
+				break;
+			default:
+				Console.WriteLine("[Player]: scene '" + name + "' is not built yet");
+				break;
+		}
+	}
+
+	// a hidden element that its UiFade shows and hides
+	static void Fade(Behaviour element)
+	{
+		UiFade fade = element.gameObject.AddComponent<UiFade>();
+		fade.AutomaticStart = false;
+		fade.FadeEqualActive = true;
+		element.enabled = false;
+	}
+
+	// ---- building blocks ----
+
+	static GameObject Object(string name, Transform parent = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent;
+		return go;
+	}
+
+	static T Script<T>(string name, bool keepSpot = false) where T : Component { return Object(name).AddComponent<T>(); }
+
+	static Vector3 NextSpot()
+	{
+		int i = spot++;
+		return new Vector3((i % 8) * 0.125f, 0.95f - (i / 8 % 16) * 0.0625f, 0);
+	}
+
+	static GUITexture Texture(string name, Transform parent)
+	{
+		GUITexture t = Object(name, parent).AddComponent<GUITexture>();
+		t.transform.position = NextSpot();
+		t.transform.localScale = new Vector3(0.12f, 0.05f, 1);
+		return t;
+	}
+
+	/// <summary>Gives each empty reference field of the component a blank placeholder named after the field.</summary>
+	static void Fill(object target)
+	{
+		Component owner = target as Component;
+		Fill(target, owner.transform, 0);
+	}
+
+	static void Fill(object target, Transform root, int depth)
+	{
+		foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			Type type = f.FieldType;
+			object value = f.GetValue(target);
+			if (typeof(UnityEngine.Object).IsAssignableFrom(type) && !(value as UnityEngine.Object))
+				f.SetValue(target, Placeholder(f.Name, type, root));
+			else if (value != null && type.IsClass && type.IsSerializable && type.Assembly == typeof(MainMenu).Assembly && depth < 4)
+				Fill(value, root, depth + 1);
+		}
+	}
+
+	static UnityEngine.Object Placeholder(string name, Type type, Transform root)
+	{
+		if (type == typeof(GUITexture)) return Texture(name, root);
+		if (type == typeof(GUIText))
+		{
+			GUIText text = Object(name, root).AddComponent<GUIText>();
+			text.transform.position = NextSpot();
+			text.fontSize = 24;
+			return text;
+		}
+		if (type == typeof(GameObject)) return Object(name, root);
+		if (type == typeof(Transform)) return Object(name, root).transform;
+		if (typeof(Component).IsAssignableFrom(type))
+		{
+			Component c = Object(name, root).AddComponent(type);
+			if (c is MonoBehaviour) Fill(c, root, 1);
+			return c;
+		}
+		UnityEngine.Object blank = (UnityEngine.Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);
+		blank.name = name;
+		return blank;
+	}
+}
