@@ -27,7 +27,7 @@ public static class Player
 		Input.SetMouseButton(true);
 		Engine.Frame();
 		Input.SetMouseButton(false);
-		Engine.Run(0.04f);
+		Engine.Run(0.06f);
 		return true;
 	}
 

@@ -25,7 +25,7 @@ public static class Scenes
 		Engine.BuildingAssets = true;
 		try
 		{
-			MenuAudioControl audio = Script<MenuAudioControl>("audioMenu", true);
+			MenuAudioControl audio = Script<MenuAudioControl>("audioMenu");
 			audio.gameObject.AddComponent<AudioSource>().loop = true;
 			Prefab("UI/Loader/audioMenu", audio);
 
@@ -40,7 +40,7 @@ public static class Scenes
 
 			foreach (CarClass car in gCarReg.CarsByName.Values)
 			{
-				GarageCar model = Script<GarageCar>(car.loadingName, true);
+				GarageCar model = Script<GarageCar>(car.loadingName);
 				model.CarsName = gCarReg.CarsByName.First(c => c.Value == car).Key;
 				model.Meshes = new[] { Object("Body", model.transform).AddComponent<MeshRenderer>() };
 				Resources.Register("PlayerMenu/" + car.loadingName, model.gameObject);
@@ -118,7 +118,7 @@ public static class Scenes
 		return go;
 	}
 
-	static T Script<T>(string name, bool keepSpot = false) where T : Component { return Object(name).AddComponent<T>(); }
+	static T Script<T>(string name) where T : Component { return Object(name).AddComponent<T>(); }
 
 	static Vector3 NextSpot()
 	{
@@ -135,11 +135,7 @@ public static class Scenes
 	}
 
 	/// <summary>Gives each empty reference field of the component a blank placeholder named after the field.</summary>
-	static void Fill(object target)
-	{
-		Component owner = target as Component;
-		Fill(target, owner.transform, 0);
-	}
+	static void Fill(Component target) { Fill(target, target.transform, 0); }
 
 	static void Fill(object target, Transform root, int depth)
 	{

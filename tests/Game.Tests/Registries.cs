@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,15 +7,6 @@ public class Registries
 {
 	public Registries() { PlayerPrefs.FilePath = null; PlayerPrefs.DeleteAll(); }
 
-	static string Logged(Action action)
-	{
-		TextWriter old = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { action(); } finally { Console.SetOut(old); }
-		return log.ToString();
-	}
-
 	[Fact]
 	public void EncryptedNumbersAndStringsRoundTrip()
 	{
@@ -25,9 +14,9 @@ public class Registries
 			Assert.Equal(n, gEncrypt.DecryptINT(gEncrypt.EncryptINT(n)));
 		Assert.Equal("sys_policy_ok", gEncrypt.FromDB(gEncrypt.ToDB("sys_policy_ok")));
 		int value = 1;
-		Assert.Contains("'NV'", Logged(() => value = gEncrypt.DecryptINT("NV")));
+		Assert.Contains("'NV'", Game.Logged(() => value = gEncrypt.DecryptINT("NV")));
 		Assert.Equal(0, value);
-		Assert.Contains("invalid", Logged(() => value = gEncrypt.DecryptINT("xQ")));
+		Assert.Contains("invalid", Game.Logged(() => value = gEncrypt.DecryptINT("xQ")));
 		Assert.Equal(0, value);
 	}
 
@@ -57,7 +46,7 @@ public class Registries
 		Assert.False(gPlayer.IsCarOwned(CarName.Fiero));
 		Assert.Equal(1, gPlayer.TotalCarsOwned);
 
-		Assert.Contains("not owned", Logged(() => gPlayer.SetCarSeat(CarName.Fiero)));
+		Assert.Contains("not owned", Game.Logged(() => gPlayer.SetCarSeat(CarName.Fiero)));
 		Assert.Equal(CarName.Civic86, gPlayer.Current.Car);
 		gPlayer.SetCarSeat(CarName.Viper12);
 		Assert.Equal(CarName.Viper12, gPlayer.Current.Car);
