@@ -71,6 +71,7 @@ public static class Scenes
 	static void Build(string name)
 	{
 		spot = sceneSpots;
+		Console.WriteLine("[Player]: scene " + name);
 		switch (name)
 		{
 			case "StartScene":
@@ -145,7 +146,7 @@ public static class Scenes
 			object value = f.GetValue(target);
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type) && !(value as UnityEngine.Object))
 				f.SetValue(target, Placeholder(f.Name, type, root));
-			else if (value != null && type.IsClass && type.IsSerializable && type.Assembly == typeof(MainMenu).Assembly && depth < 4)
+			else if (value != null && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly == typeof(MainMenu).Assembly && depth < 4)
 				Fill(value, root, depth + 1);
 		}
 	}

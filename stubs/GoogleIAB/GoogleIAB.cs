@@ -14,15 +14,12 @@ public class GoogleIAB
 	/// <summary>Not the plug-in's: a test's way to have the next purchases paid.</summary>
 	public static void Answer(bool paid) { instance.paid = paid; }
 
-	/// <summary>What the last purchase asked for and how it was answered.</summary>
-	public string LastSku, LastPayload;
-	public bool LastPaid;
+	/// <summary>Not the plug-in's: the product the last purchase asked for.</summary>
+	public string LastSku;
 
 	public void Purchase(string sku, PurchaseType type, string payload)
 	{
 		LastSku = sku;
-		LastPayload = payload;
-		LastPaid = paid;
 		Debug.Log("[GoogleIAB]: purchase of '" + sku + "' (" + type + ", " + payload + ") " + (paid ? "paid" : "not paid"));
 	}
 }

@@ -22,13 +22,11 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public float pitch { get; set; } = 1f;
 		public float volume { get; set; } = 1f;
-		/// <summary>Host member: the clip PlayOneShot was last given.</summary>
-		public AudioClip LastOneShot { get; private set; }
 
 		public bool isPlaying { get { return playing && clip && (loop || Time.unscaledTime - startedAt < clip.length / System.Math.Max(pitch, 0.01f)); } }
 		public void Play() { playing = true; startedAt = Time.unscaledTime; }
 		public void Stop() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { LastOneShot = clip; }
+		public void PlayOneShot(AudioClip clip) { }
 
 		// silence: no sound is made
 		public void GetOutputData(float[] samples, int channel) { System.Array.Clear(samples, 0, samples.Length); }

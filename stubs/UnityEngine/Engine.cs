@@ -15,7 +15,7 @@ namespace UnityEngine
 		static readonly List<Object> pendingDestroy = new List<Object>();
 		static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
 		static List<Component> deferredAwake;
-		static string pendingScene;
+		static string pendingScene, pendingSceneTarget;
 		static AsyncOperation pendingSceneOperation;
 		static bool endOfFrame;
 
@@ -204,7 +204,7 @@ namespace UnityEngine
 				foreach (object item in (IList)value) copy.Add(Remap(item, map, depth + 1));
 				return copy;
 			}
-			if (type.IsClass && type.IsSerializable && type.Assembly != typeof(int).Assembly && type.GetConstructor(Type.EmptyTypes) != null)
+			if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(int).Assembly && type.GetConstructor(Type.EmptyTypes) != null)
 			{
 				object copy = Activator.CreateInstance(type);
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -229,7 +229,7 @@ namespace UnityEngine
 					if (ft == typeof(string)) value = "";
 					else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
-					else if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft.Assembly != typeof(int).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+					else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.Assembly != typeof(int).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
 					{
 						value = Activator.CreateInstance(ft);
 						SetDefaults(value, depth + 1);
@@ -295,8 +295,6 @@ namespace UnityEngine
 			pendingSceneTarget = name;
 			return pendingSceneOperation;
 		}
-
-		static string pendingSceneTarget;
 
 		static void SwitchScene(string name)
 		{

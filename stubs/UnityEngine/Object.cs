@@ -54,8 +54,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool asset, kept;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
