@@ -169,8 +169,6 @@ public static class Scenes
 			if (c is MonoBehaviour) Fill(c, root, 1);
 			return c;
 		}
-		UnityEngine.Object blank = (UnityEngine.Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);
-		blank.name = name;
-		return blank;
+		return Resources.Blank(name, type);
 	}
 }

@@ -49,7 +49,7 @@ namespace UnityEngine
 		/// <summary>Every enabled component of type T in the scene, in creation order.</summary>
 		public static List<T> FindAll<T>() where T : Component
 		{
-			return SceneObjects().SelectMany(go => go.components.OfType<T>()).Where(c => c && (!(c is Behaviour) || ((Behaviour)(Component)c).enabled)).ToList();
+			return SceneObjects().SelectMany(go => go.components.OfType<T>()).Where(c => c && (!(c is Behaviour b) || b.enabled)).ToList();
 		}
 
 		/// <summary>Runs the builder for a scene now, with Unity's order: every object exists before any Awake.</summary>
@@ -103,9 +103,12 @@ namespace UnityEngine
 
 		internal static void Destroy(Object obj) { if (obj) pendingDestroy.Add(obj); }
 
+		// the GameObject that is or carries the object; null for assets such as textures
+		internal static GameObject OwnerOf(Object o) { return o is Component ? ((Component)o).gameObject : o as GameObject; }
+
 		internal static void Keep(Object target)
 		{
-			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
+			GameObject go = OwnerOf(target);
 			if (go) go.transform.Root().gameObject.kept = true;
 		}
 
@@ -131,7 +134,7 @@ namespace UnityEngine
 
 		internal static Object Instantiate(Object original)
 		{
-			GameObject source = original is Component ? ((Component)original).gameObject : original as GameObject;
+			GameObject source = OwnerOf(original);
 			if (source == null)
 			{
 				Object copy = original.ShallowCopy();
@@ -204,7 +207,7 @@ namespace UnityEngine
 				foreach (object item in (IList)value) copy.Add(Remap(item, map, depth + 1));
 				return copy;
 			}
-			if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(int).Assembly && type.GetConstructor(Type.EmptyTypes) != null)
+			if (IsSerializedClass(type))
 			{
 				object copy = Activator.CreateInstance(type);
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -212,6 +215,13 @@ namespace UnityEngine
 				return copy;
 			}
 			return value;
+		}
+
+		// a [Serializable] class of the game's, which Unity keeps by value inside a component
+		static bool IsSerializedClass(Type type)
+		{
+			return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(type)
+				&& type.Assembly != typeof(int).Assembly && type.GetConstructor(Type.EmptyTypes) != null;
 		}
 
 		// null serialized fields get Unity's defaults: "" for strings, empty arrays and lists, new [Serializable] objects
@@ -229,7 +239,7 @@ namespace UnityEngine
 					if (ft == typeof(string)) value = "";
 					else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
-					else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.Assembly != typeof(int).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+					else if (IsSerializedClass(ft))
 					{
 						value = Activator.CreateInstance(ft);
 						SetDefaults(value, depth + 1);

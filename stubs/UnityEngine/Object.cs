@@ -43,8 +43,8 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			Object clone = Engine.Instantiate(original);
-			Transform t = clone is GameObject ? ((GameObject)clone).transform : clone is Component ? ((Component)clone).transform : null;
-			if (t) { t.position = position; t.rotation = rotation; }
+			GameObject go = Engine.OwnerOf(clone);
+			if (go) { go.transform.position = position; go.transform.rotation = rotation; }
 			return clone;
 		}
 	}

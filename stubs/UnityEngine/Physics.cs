@@ -193,8 +193,13 @@ namespace UnityEngine
 
 		static void Notify(Collider a, Collider b, string message)
 		{
-			foreach (Component c in a.gameObject.components.ToList()) if (c is MonoBehaviour && ((MonoBehaviour)c).enabled) Engine.Send(c, message, b);
-			foreach (Component c in b.gameObject.components.ToList()) if (c is MonoBehaviour && ((MonoBehaviour)c).enabled) Engine.Send(c, message, a);
+			Tell(a, b, message);
+			Tell(b, a, message);
+		}
+
+		static void Tell(Collider self, Collider other, string message)
+		{
+			foreach (Component c in self.gameObject.components.ToList()) if (c is MonoBehaviour && ((MonoBehaviour)c).enabled) Engine.Send(c, message, other);
 		}
 
 		// world-aligned bounds of both boxes

@@ -157,8 +157,13 @@ namespace UnityEngine
 				Engine.BuildingAssets = building;
 				return typeof(Component).IsAssignableFrom(type) ? go.AddComponent(type) : go;
 			}
-			Type made = type == typeof(Texture) ? typeof(Texture2D) : type;
-			Object blank = (Object)Activator.CreateInstance(made, true);
+			return Blank(name, type);
+		}
+
+		/// <summary>Host member: a blank Texture, AudioClip, Font, Material... of that name, as missing art is.</summary>
+		public static Object Blank(string name, Type type)
+		{
+			Object blank = (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);
 			blank.name = name;
 			return blank;
 		}
