@@ -43,7 +43,7 @@ public static class Player
 	static Vector3? PointOn(string name)
 	{
 		List<GUITexture> textures = Engine.FindAll<GUITexture>();
-		GUITexture target = textures.FirstOrDefault(t => t.name == name);
+		GUITexture target = textures.FirstOrDefault(t => t.name == name && OnScreen(t));
 		if (target != null)
 		{
 			Rect r = target.GetScreenRect();
@@ -62,12 +62,19 @@ public static class Player
 		return null;
 	}
 
+	// an element slid off the screen is not seen
+	static bool OnScreen(GUIElement e)
+	{
+		Rect r = e.GetScreenRect();
+		return r.x + r.width > 0 && r.x < UnityEngine.Screen.width && r.y + r.height > 0 && r.y < UnityEngine.Screen.height;
+	}
+
 	/// <summary>The scene's name, then what a person sees: enabled GUITexts with their text, GUITextures, OnGUI buttons.</summary>
 	public static string Screen()
 	{
 		StringBuilder s = new StringBuilder("scene: " + Application.loadedLevelName + "\n");
-		foreach (GUIText t in Engine.FindAll<GUIText>()) s.Append("  text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
-		foreach (GUITexture t in Engine.FindAll<GUITexture>()) s.Append("  texture ").Append(t.name).Append('\n');
+		foreach (GUIText t in Engine.FindAll<GUIText>().Where(OnScreen)) s.Append("  text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
+		foreach (GUITexture t in Engine.FindAll<GUITexture>().Where(OnScreen)) s.Append("  texture ").Append(t.name).Append('\n');
 		foreach (KeyValuePair<Rect, string> b in GUI.Drawn) s.Append("  button ").Append(b.Value).Append('\n');
 		return s.ToString();
 	}

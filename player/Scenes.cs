@@ -38,6 +38,11 @@ public static class Scenes
 			settings.Switches = new[] { Switch(settings, "MenuMusic", 9), Switch(settings, "GameMusic", 10), Switch(settings, "QualityLow", 11), Switch(settings, "QualityHigh", 12) };
 			Prefab("UI/Dialogs/Settings", settings);
 
+			UniversalDialog purchase = Dialog("Credits_Purchase");
+			purchase.Buttons = new[] { Button(purchase, "ButtonYes", 6), Button(purchase, "ButtonBack", 1) };
+			UniversalDialog invalid = Dialog("Credits_PurchaseInvalid");
+			invalid.Buttons = new[] { Button(invalid, "ButtonBack", 1) };
+
 			foreach (CarClass car in gCarReg.CarsByName.Values)
 			{
 				GarageCar model = Script<GarageCar>(car.loadingName);
@@ -57,13 +62,20 @@ public static class Scenes
 		return new UniversalDialog.Button { Respond = respond, Texture = Texture(name, dialog.transform) };
 	}
 
-	// both states of a switch share one spot
 	static UniversalDialog.Switch Switch(UniversalDialog dialog, string name, int id)
 	{
-		GUITexture on = Texture(name + "On", dialog.transform);
-		GUITexture off = Texture(name + "Off", dialog.transform);
-		off.transform.position = on.transform.position;
-		return new UniversalDialog.Switch { Id = id, StateOn = on, StateOff = off };
+		GUITexture[] states = States(name, dialog.transform);
+		return new UniversalDialog.Switch { Id = id, StateOn = states[0], StateOff = states[1] };
+	}
+
+	// a purchase dialog, shown at the middle of the screen, with its three info texts
+	static UniversalDialog Dialog(string name)
+	{
+		UniversalDialog dialog = Script<UniversalDialog>(name);
+		dialog.transform.position = new Vector3(0.5f, 0.5f, 0);
+		dialog.Infos = new[] { Text("InfoName", dialog.transform), Text("InfoAmount", dialog.transform), Text("InfoNote", dialog.transform) };
+		Resources.Register("UI/Dialogs/" + name, dialog.gameObject);
+		return dialog;
 	}
 
 	// ---- scenes ----
@@ -95,6 +107,22 @@ public static class Scenes
 				Fade(menu.TipEarnings);
 				Fade(menu.TipEarningsText);
 				break;
+			case "Menu_Garage":
+				GarageController garage = Script<UiClickManager>("Garage").gameObject.AddComponent<GarageController>();
+				Fill(garage, null, 0); // the UI apart from the garage's object, which turns to its camera target
+				garage.MoneyField.text = "0";
+				garage.ButtonView.StateOn.transform.position = NextSpot(); // on and off are clicked in one Update: apart
+				GarageInfoField info = garage.InfoField;
+				info.transform.position = new Vector3(0.02f, 0.35f, 0);
+				foreach (GarageInfoField.FieldComponents field in new[] { info.Name, info.Speed, info.Life, info.Fuel, info.Price }) Fade(field.Out);
+				Fade(info.OwnedField);
+				garage.ButtonHidePresentation = new[] { garage.ButtonFwd, garage.ButtonRvs, garage.ButtonMenu }.Select(b => Slide(b, true)).ToArray();
+				garage.SwitchHidePresention = new[] { garage.CatCommon, garage.CatMuscle, garage.CatWide, garage.CatSport, garage.CatLuxus, garage.CatCargo };
+				garage.CatCommon.SetState(true);
+				Slide(garage.ButtonBuyCredits, false);
+				Slide(garage.ButtonBuyIab, false);
+				garage.ButtonSeat.StateOn.GetComponent<UiShwubble>().AutomaticStart = garage.ButtonSeat.StateOff.GetComponent<UiShwubble>().AutomaticStart = false;
+				break;
 			default:
 				Console.WriteLine("[Player]: scene '" + name + "' is not built yet");
 				break;
@@ -108,6 +136,15 @@ public static class Scenes
 		fade.AutomaticStart = false;
 		fade.FadeEqualActive = true;
 		element.enabled = false;
+	}
+
+	// slides in from the left of the screen: at once if shown, else when the game says
+	static UiShwubble Slide(Behaviour element, bool shown)
+	{
+		UiShwubble slide = element.gameObject.AddComponent<UiShwubble>();
+		slide.StartPosition = -0.5f;
+		slide.AutomaticStart = shown;
+		return slide;
 	}
 
 	// ---- building blocks ----
@@ -135,38 +172,60 @@ public static class Scenes
 		return t;
 	}
 
+	static GUIText Text(string name, Transform parent)
+	{
+		GUIText text = Object(name, parent).AddComponent<GUIText>();
+		text.transform.position = NextSpot();
+		text.fontSize = 24;
+		return text;
+	}
+
+	// both states of a switch share one spot
+	static GUITexture[] States(string name, Transform parent)
+	{
+		GUITexture on = Texture(name + "On", parent), off = Texture(name + "Off", parent);
+		off.transform.position = on.transform.position;
+		return new[] { on, off };
+	}
+
 	/// <summary>Gives each empty reference field of the component a blank placeholder named after the field.</summary>
 	static void Fill(Component target) { Fill(target, target.transform, 0); }
 
-	static void Fill(object target, Transform root, int depth)
+	// the fields of a serialized class inside are named after it: "Name" + "Out"
+	static void Fill(object target, Transform root, int depth, string prefix = "")
 	{
 		foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			Type type = f.FieldType;
 			object value = f.GetValue(target);
-			if (typeof(UnityEngine.Object).IsAssignableFrom(type) && !(value as UnityEngine.Object))
-				f.SetValue(target, Placeholder(f.Name, type, root));
+			if (typeof(UnityEngine.Object).IsAssignableFrom(type) && !(value as UnityEngine.Object) && !f.IsDefined(typeof(HideInInspector), false))
+				f.SetValue(target, Placeholder(prefix + f.Name, type, root));
 			else if (value != null && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly == typeof(MainMenu).Assembly && depth < 4)
-				Fill(value, root, depth + 1);
+				Fill(value, root, depth + 1, f.Name);
 		}
 	}
 
 	static UnityEngine.Object Placeholder(string name, Type type, Transform root)
 	{
 		if (type == typeof(GUITexture)) return Texture(name, root);
-		if (type == typeof(GUIText))
+		if (type == typeof(GUIText)) return Text(name, root);
+		if (type == typeof(UiSwitchButton))
 		{
-			GUIText text = Object(name, root).AddComponent<GUIText>();
-			text.transform.position = NextSpot();
-			text.fontSize = 24;
-			return text;
+			UiSwitchButton button = Object(name, root).AddComponent<UiSwitchButton>();
+			GUITexture[] states = States(name, button.transform);
+			button.StateOn = states[0];
+			button.StateOff = states[1];
+			Slide(button.StateOn, true);
+			Slide(button.StateOff, true);
+			button.SetState(false);
+			return button;
 		}
 		if (type == typeof(GameObject)) return Object(name, root);
 		if (type == typeof(Transform)) return Object(name, root).transform;
 		if (typeof(Component).IsAssignableFrom(type))
 		{
 			Component c = Object(name, root).AddComponent(type);
-			if (c is MonoBehaviour) Fill(c, root, 1);
+			if (c is MonoBehaviour) Fill(c, c.transform, 1);
 			return c;
 		}
 		return Resources.Blank(name, type);
