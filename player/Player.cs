@@ -31,6 +31,20 @@ public static class Player
 		return true;
 	}
 
+	/// <summary>Holds the mouse at the middle of the screen, moves it by dx, dy (parts of the screen) in 0.2 s, lets go.</summary>
+	public static void Drag(float dx, float dy)
+	{
+		Vector3 from = new Vector3(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 0);
+		Input.SetMouseButton(true);
+		for (int i = 0; i <= 10; i++)
+		{
+			Input.mousePosition = from + new Vector3(dx * UnityEngine.Screen.width, dy * UnityEngine.Screen.height, 0) * (i / 10f);
+			Engine.Frame();
+		}
+		Input.SetMouseButton(false);
+		Engine.Frame();
+	}
+
 	public static void Key(string name)
 	{
 		KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), name);
@@ -43,7 +57,7 @@ public static class Player
 	static Vector3? PointOn(string name)
 	{
 		List<GUITexture> textures = Engine.FindAll<GUITexture>();
-		GUITexture target = textures.FirstOrDefault(t => t.name == name && OnScreen(t));
+		GUITexture target = textures.LastOrDefault(t => t.name == name && OnScreen(t)); // the newest: a dialog is over the scene
 		if (target != null)
 		{
 			Rect r = target.GetScreenRect();
@@ -69,12 +83,15 @@ public static class Player
 		return r.x + r.width > 0 && r.x < UnityEngine.Screen.width && r.y + r.height > 0 && r.y < UnityEngine.Screen.height;
 	}
 
+	// nor is one faded out to no colour
+	static bool Seen(GUIElement e) { return OnScreen(e) && (e is GUIText ? ((GUIText)e).color : ((GUITexture)e).color).a > 0; }
+
 	/// <summary>The scene's name, then what a person sees: enabled GUITexts with their text, GUITextures, OnGUI buttons.</summary>
 	public static string Screen()
 	{
 		StringBuilder s = new StringBuilder("scene: " + Application.loadedLevelName + "\n");
-		foreach (GUIText t in Engine.FindAll<GUIText>().Where(OnScreen)) s.Append("  text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
-		foreach (GUITexture t in Engine.FindAll<GUITexture>().Where(OnScreen)) s.Append("  texture ").Append(t.name).Append('\n');
+		foreach (GUIText t in Engine.FindAll<GUIText>().Where(Seen)) s.Append("  text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
+		foreach (GUITexture t in Engine.FindAll<GUITexture>().Where(Seen)) s.Append("  texture ").Append(t.name).Append('\n');
 		foreach (KeyValuePair<Rect, string> b in GUI.Drawn) s.Append("  button ").Append(b.Value).Append('\n');
 		return s.ToString();
 	}

@@ -20,8 +20,9 @@ public static class Program
 			{
 				case "click": Player.Click(arg); break;
 				case "key": Player.Key(arg); break;
-				case "axis": string[] a = arg.Split(' '); Input.SetAxis(a[0], float.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-				case "wait": Player.Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+				case "drag": string[] d = arg.Split(' '); Player.Drag(Number(d[0]), Number(d[1])); break;
+				case "axis": string[] a = arg.Split(' '); Input.SetAxis(a[0], Number(a[1])); break;
+				case "wait": Player.Wait(Number(arg)); break;
 				case "screen": Console.Write(Player.Screen()); break;
 				case "quit": return 0;
 				default: Console.WriteLine("unknown command: " + word[0]); break;
@@ -29,4 +30,6 @@ public static class Program
 		}
 		return 0;
 	}
+
+	static float Number(string text) { return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); }
 }

@@ -43,6 +43,25 @@ public static class Scenes
 			UniversalDialog invalid = Dialog("Credits_PurchaseInvalid");
 			invalid.Buttons = new[] { Button(invalid, "ButtonBack", 1) };
 
+			SkillField skill = Script<SkillField>("SkillBrowserField");
+			skill.CirclesSolid = Enumerable.Range(1, 5).Select(i => Texture("CircleSolid" + i, skill.transform)).ToArray();
+			skill.CirclesGlow = Enumerable.Range(1, 5).Select(i => Texture("CircleGlow" + i, skill.transform)).ToArray();
+			Fill(skill);
+			Stack(skill);
+			skill.CircleBlank.pixelInset = new Rect(0, 0, 40, 40);
+			Resources.Register("UI/Skill/SkillBrowserField", skill.gameObject);
+			Resources.Register("UI/Skill/field_empty", Art("field_empty", 600, 150).gameObject);
+			foreach (SkillStruct s in gSkillReg.Skills.Values) Resources.Register("UI/Skill/" + s.FieldFileName, Art(s.FieldFileName, 600, 150).gameObject);
+
+			foreach (string name in new[] { "caption_records", "caption_general", "field_empty" }) Resources.Register("UI/Statistics/" + name, Art(name, 600, 100).gameObject);
+			foreach (string name in new[] { "field_record", "field_general" })
+			{
+				StatisticField field = Art(name, 600, 100).gameObject.AddComponent<StatisticField>();
+				Fill(field);
+				Stack(field);
+				Resources.Register("UI/Statistics/" + name, field.gameObject);
+			}
+
 			foreach (CarClass car in gCarReg.CarsByName.Values)
 			{
 				GarageCar model = Script<GarageCar>(car.loadingName);
@@ -110,7 +129,6 @@ public static class Scenes
 			case "Menu_Garage":
 				GarageController garage = Script<UiClickManager>("Garage").gameObject.AddComponent<GarageController>();
 				Fill(garage, null, 0); // the UI apart from the garage's object, which turns to its camera target
-				garage.MoneyField.text = "0";
 				garage.ButtonView.StateOn.transform.position = NextSpot(); // on and off are clicked in one Update: apart
 				GarageInfoField info = garage.InfoField;
 				info.transform.position = new Vector3(0.02f, 0.35f, 0);
@@ -123,10 +141,21 @@ public static class Scenes
 				Slide(garage.ButtonBuyIab, false);
 				garage.ButtonSeat.StateOn.GetComponent<UiShwubble>().AutomaticStart = garage.ButtonSeat.StateOff.GetComponent<UiShwubble>().AutomaticStart = false;
 				break;
+			case "Menu_Skills":
+				Fill(Script<UiClickManager>("SkillMenu").gameObject.AddComponent<SkillMenuController>());
+				break;
+			case "Menu_Statistics":
+				Fill(Script<UiClickManager>("StatisticsMenu").gameObject.AddComponent<StatisticsMenuController>());
+				break;
+			case "Menu_Credits":
+				Fill(Script<UiClickManager>("Credits").gameObject.AddComponent<CreditsController>());
+				break;
 			default:
 				Console.WriteLine("[Player]: scene '" + name + "' is not built yet");
 				break;
 		}
+		GameObject money = GameObject.Find("MoneyField"); // reads 0 until the menu counts the credits
+		if (money) money.GetComponent<GUIText>().text = "0";
 	}
 
 	// a hidden element that its UiFade shows and hides
@@ -145,6 +174,22 @@ public static class Scenes
 		slide.StartPosition = -0.5f;
 		slide.AutomaticStart = shown;
 		return slide;
+	}
+
+	// blank art of a size in pixels, centred on its object, as a list's fields are
+	static GUITexture Art(string name, float width, float height)
+	{
+		GUITexture art = Object(name).AddComponent<GUITexture>();
+		art.transform.localScale = Vector3.zero;
+		art.pixelInset = new Rect(-width / 2, -height / 2, width, height);
+		return art;
+	}
+
+	// the parts of a list's field sit on its centre; their pixel insets and offsets place them
+	static void Stack(Component field)
+	{
+		foreach (GUIElement part in field.gameObject.GetComponentsInChildren<GUIElement>())
+			if (part.transform != field.transform) { part.transform.localPosition = Vector3.zero; part.transform.localScale = Vector3.zero; }
 	}
 
 	// ---- building blocks ----
@@ -177,6 +222,7 @@ public static class Scenes
 		GUIText text = Object(name, parent).AddComponent<GUIText>();
 		text.transform.position = NextSpot();
 		text.fontSize = 24;
+		text.font = (Font)Resources.Blank("Font", typeof(Font));
 		return text;
 	}
 

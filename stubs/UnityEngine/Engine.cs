@@ -335,6 +335,10 @@ namespace UnityEngine
 			Each(behaviours, "Update");
 			RunCoroutines(behaviours, false);
 			Each(behaviours, "LateUpdate");
+			// Unity calls OnGUI at least twice a frame: layout, then the input event and repaint
+			GUI.layout = true;
+			Each(behaviours, "OnGUI");
+			GUI.layout = false;
 			Each(behaviours, "OnGUI");
 			RunCoroutines(behaviours, true);
 

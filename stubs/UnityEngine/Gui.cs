@@ -76,10 +76,14 @@ namespace UnityEngine
 		/// <summary>Host member: the buttons OnGUI drew this frame (GUI space: y runs top-down).</summary>
 		public static readonly List<KeyValuePair<Rect, string>> Drawn = new List<KeyValuePair<Rect, string>>();
 
+		internal static bool layout;
+
 		internal static void BeginFrame() { Drawn.Clear(); }
 
+		// the layout pass draws and answers nothing
 		public static bool Button(Rect position, string text)
 		{
+			if (layout) return false;
 			Drawn.Add(new KeyValuePair<Rect, string>(position, text));
 			Vector3 m = Input.mousePosition;
 			return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(m.x, Screen.height - m.y));
