@@ -86,12 +86,13 @@ public static class Player
 	// nor is one faded out to no colour
 	static bool Seen(GUIElement e) { return OnScreen(e) && (e is GUIText ? ((GUIText)e).color : ((GUITexture)e).color).a > 0; }
 
-	/// <summary>The scene's name, then what a person sees: enabled GUITexts with their text, GUITextures, OnGUI buttons.</summary>
+	/// <summary>The scene's name, then what a person sees: enabled GUITexts with their text, GUITextures, shown 3D messages, OnGUI buttons.</summary>
 	public static string Screen()
 	{
 		StringBuilder s = new StringBuilder("scene: " + Application.loadedLevelName + "\n");
 		foreach (GUIText t in Engine.FindAll<GUIText>().Where(Seen)) s.Append("  text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
 		foreach (GUITexture t in Engine.FindAll<GUITexture>().Where(Seen)) s.Append("  texture ").Append(t.name).Append('\n');
+		foreach (TextMesh m in Engine.FindAll<TextMesh>().Where(m => m.renderer && m.renderer.enabled)) s.Append("  message ").Append(m.text).Append('\n');
 		foreach (KeyValuePair<Rect, string> b in GUI.Drawn) s.Append("  button ").Append(b.Value).Append('\n');
 		return s.ToString();
 	}

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	static int spot, sceneSpots;
 
@@ -61,6 +61,8 @@ public static class Scenes
 				Stack(field);
 				Resources.Register("UI/Statistics/" + name, field.gameObject);
 			}
+
+			CityPrefabs();
 
 			foreach (CarClass car in gCarReg.CarsByName.Values)
 			{
@@ -140,6 +142,9 @@ public static class Scenes
 				Slide(garage.ButtonBuyCredits, false);
 				Slide(garage.ButtonBuyIab, false);
 				garage.ButtonSeat.StateOn.GetComponent<UiShwubble>().AutomaticStart = garage.ButtonSeat.StateOff.GetComponent<UiShwubble>().AutomaticStart = false;
+				break;
+			case "CC_Endless":
+				Endless();
 				break;
 			case "Menu_Skills":
 				Fill(Script<UiClickManager>("SkillMenu").gameObject.AddComponent<SkillMenuController>());
@@ -266,7 +271,7 @@ public static class Scenes
 			button.SetState(false);
 			return button;
 		}
-		if (type == typeof(GameObject)) return Object(name, root);
+		if (type == typeof(GameObject)) return Object(name, root).AddComponent<MeshRenderer>().gameObject; // a light, a shadow: art
 		if (type == typeof(Transform)) return Object(name, root).transform;
 		if (typeof(Component).IsAssignableFrom(type))
 		{

@@ -1,7 +1,8 @@
 // Stand-in for the UnityCar vehicle-physics plug-in: a small working replacement written from the
-// game's calls only. The controller turns input into throttle, brake and steering; the drivetrain
-// turns throttle into torque, rpm and speed through its gears; the car moves along its forward by
-// that speed and turns by its steering; the wheels report ground contact and their speed.
+// game's calls only. The controller turns input into throttle, brake and steering, each moving there
+// over its time, so what the game writes into them holds; the drivetrain turns throttle into torque,
+// rpm and speed through its gears and gives the car's body that speed along its forward, turning it
+// by its steering, the less the faster; the wheels report ground contact and their speed.
 using UnityEngine;
 
 public class CarDynamics : MonoBehaviour
@@ -13,7 +14,7 @@ public class CarDynamics : MonoBehaviour
 public class CarController : MonoBehaviour
 {
 	public float throttle, brake, steering, steerInput, clutchInput, handbrakeInput;
-	public float brakesTime = 0.5f, steerTime = 0.3f;
+	public float throttleTime = 0.5f, brakesTime = 0.5f, steerTime = 0.3f;
 	public bool accelKey, brakeKey;
 
 	// -1..1 forward/back and -1..1 left/right as the player gives them
@@ -27,7 +28,7 @@ public class CarController : MonoBehaviour
 		brakeKey = drive < 0;
 		steerInput = steer;
 		float dt = Time.deltaTime;
-		throttle = Mathf.Clamp01(Mathf.Max(drive, 0));
+		throttle = Mathf.Clamp01(throttle + Mathf.Clamp(Mathf.Max(drive, 0) - throttle, -dt / throttleTime, dt / throttleTime));
 		brake = Mathf.Clamp01(brake + (brakeKey ? 1 : -1) * dt / Mathf.Max(brakesTime, 0.01f));
 		steering = Mathf.Clamp(steering + Mathf.Clamp(steerInput - steering, -dt / steerTime, dt / steerTime), -1f, 1f);
 		clutchInput = Mathf.Max(0, clutchInput - dt);
@@ -72,6 +73,7 @@ public class Drivetrain : MonoBehaviour
 		CarController control = GetComponent<CarController>();
 		if (!control) return;
 		float dt = Time.deltaTime;
+		velo = Vector3.Dot(rigidbody.velocity, transform.forward); // what the body kept of it, after a crash
 		if (gear == 1 && control.accelKey) gear = 2;
 		if (control.brakeKey && velo < 0.5f && gear != 0) gear = 0;
 		if (gear == 0 && control.accelKey && velo > -0.5f) gear = 2;
@@ -91,9 +93,10 @@ public class Drivetrain : MonoBehaviour
 		if (gear >= 2 && rpm > shiftUpRPM && gear < gearRatios.Length - 1) gear++;
 		else if (gear > 2 && rpm < shiftDownRPM) gear--;
 
-		float yaw = velo * (float)(System.Math.Tan(control.steering * maxSteerAngle * System.Math.PI / 180) / wheelBase * 180 / System.Math.PI) * dt;
+		float angle = control.steering * maxSteerAngle * 2f / (2f + Mathf.Abs(velo)); // less lock the faster
+		float yaw = velo * (float)(System.Math.Tan(angle * System.Math.PI / 180) / wheelBase * 180 / System.Math.PI) * dt;
 		transform.rotation = Quaternion.AngleAxis(yaw, Vector3.up) * transform.rotation;
-		transform.position += transform.forward * velo * dt;
+		rigidbody.velocity = transform.forward * velo;
 	}
 }
 

@@ -118,10 +118,12 @@ namespace UnityEngine
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
+	[System.Serializable]
 	public sealed class AnimationCurve
 	{
-		readonly Keyframe[] keys;
+		Keyframe[] keys;
 
+		public AnimationCurve() : this(new Keyframe[0]) { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
 		// cubic Hermite between the keys, held flat outside them

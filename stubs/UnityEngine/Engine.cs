@@ -31,6 +31,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects) go.destroyed = true;
 			objects.Clear();
+			Version++;
 			pendingDestroy.Clear();
 			pendingScene = null;
 			pendingSceneOperation = null;
@@ -42,7 +43,11 @@ namespace UnityEngine
 			Application.loadedLevelName = "";
 		}
 
-		internal static void Register(GameObject go) { objects.Add(go); }
+		/// <summary>Counts the changes of the world's objects and components, so that what is looked up in it can be kept until it changes.</summary>
+		internal static int Version;
+
+		// assets (prefabs) stay out of the world's list
+		internal static void Register(GameObject go) { Version++; if (!go.asset) objects.Add(go); }
 
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(go => go.InScene).ToList(); }
 
@@ -117,6 +122,7 @@ namespace UnityEngine
 		static void DestroyNow(Object obj)
 		{
 			if (!obj) return;
+			Version++;
 			GameObject go = obj as GameObject;
 			if (go != null)
 			{
@@ -183,7 +189,7 @@ namespace UnityEngine
 
 		static void RemapFields(object target, Type type, Dictionary<Object, Object> map, int depth)
 		{
-			for (Type t = type; t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+			for (Type t = type; t != null && !OfEngine(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsInitOnly) f.SetValue(target, Remap(f.GetValue(target), map, depth));
 		}
@@ -217,6 +223,9 @@ namespace UnityEngine
 			return value;
 		}
 
+		// the engine's own types keep their state themselves; the game's and the plug-ins' are serialized
+		static bool OfEngine(Type type) { return type.Namespace == "UnityEngine"; }
+
 		// a [Serializable] class of the game's, which Unity keeps by value inside a component
 		static bool IsSerializedClass(Type type)
 		{
@@ -230,7 +239,7 @@ namespace UnityEngine
 		static void SetDefaults(object target, int depth)
 		{
 			if (depth > 6) return;
-			for (Type t = target.GetType(); t != null && t.Assembly != typeof(Engine).Assembly && t != typeof(object); t = t.BaseType)
+			for (Type t = target.GetType(); t != null && !OfEngine(t) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.GetValue(target) != null) continue;

@@ -92,6 +92,7 @@ namespace UnityEngine
 			c.gameObject = this;
 			Engine.SetSerializedDefaults(c);
 			components.Add(c);
+			Engine.Version++;
 			if (InScene) Engine.Awake(c);
 			return c;
 		}

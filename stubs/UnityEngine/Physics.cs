@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics, plain: raycasts and trigger messages against the scene's BoxColliders
 // (boxes in their transform's space); a Rigidbody moves by its velocity and a force changes that velocity.
-// No collision response.
+// A body's solid box that runs into another solid box is stopped where it was, and both hear of it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,8 +42,10 @@ namespace UnityEngine
 		internal bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
-			Vector3 o = transform.InverseTransformPoint(origin) - center;
-			Vector3 d = transform.InverseTransformPoint(origin + direction.normalized) - center - o;
+			Transform t = transform;
+			Quaternion inverse = Quaternion.Inverse(t.rotation);
+			Vector3 scale = t.lossyScale, o = Vector3.Scale(inverse * (origin - t.position), new Vector3(1 / scale.x, 1 / scale.y, 1 / scale.z)) - center;
+			Vector3 d = Vector3.Scale(inverse * direction.normalized, new Vector3(1 / scale.x, 1 / scale.y, 1 / scale.z));
 			float near = 0, far = float.MaxValue;
 			int axis = -1;
 			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, half = { size.x / 2, size.y / 2, size.z / 2 };
@@ -56,8 +58,8 @@ namespace UnityEngine
 				far = Math.Min(far, t2);
 				if (near > far) return false;
 			}
-			if (near > maxDistance) return false;
-			Vector3 localNormal = axis < 0 ? -d : new Vector3(axis == 0 ? -Math.Sign(ds[0]) : 0, axis == 1 ? -Math.Sign(ds[1]) : 0, axis == 2 ? -Math.Sign(ds[2]) : 0);
+			if (near > maxDistance || axis < 0) return false; // a ray that starts inside a box does not see it, as in Unity
+			Vector3 localNormal = new Vector3(axis == 0 ? -Math.Sign(ds[0]) : 0, axis == 1 ? -Math.Sign(ds[1]) : 0, axis == 2 ? -Math.Sign(ds[2]) : 0);
 			hit.collider = this;
 			hit.distance = near;
 			hit.point = origin + direction.normalized * near;
@@ -65,12 +67,20 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal Vector3[] Corners()
+		// the world-aligned bounds of the box
+		internal void Bounds(out Vector3 min, out Vector3 max)
 		{
-			List<Vector3> corners = new List<Vector3>();
+			Transform t = transform;
+			Vector3 position = t.position, scale = t.lossyScale;
+			Quaternion rotation = t.rotation;
+			min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+			max = -min;
 			for (int i = 0; i < 8; i++)
-				corners.Add(transform.TransformPoint(center + new Vector3((i & 1) == 0 ? -size.x / 2 : size.x / 2, (i & 2) == 0 ? -size.y / 2 : size.y / 2, (i & 4) == 0 ? -size.z / 2 : size.z / 2)));
-			return corners.ToArray();
+			{
+				Vector3 corner = position + rotation * Vector3.Scale(scale, center + new Vector3((i & 1) == 0 ? -size.x / 2 : size.x / 2, (i & 2) == 0 ? -size.y / 2 : size.y / 2, (i & 4) == 0 ? -size.z / 2 : size.z / 2));
+				min = new Vector3(Math.Min(min.x, corner.x), Math.Min(min.y, corner.y), Math.Min(min.z, corner.z));
+				max = new Vector3(Math.Max(max.x, corner.x), Math.Max(max.y, corner.y), Math.Max(max.z, corner.z));
+			}
 		}
 	}
 
@@ -149,7 +159,19 @@ namespace UnityEngine
 	{
 		/// <summary>Host member: the layer names by number.</summary>
 		public static List<string> Layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		static readonly HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
+		static List<BoxCollider> boxes;
+		static int boxesVersion = -1;
+
+		// the scene's boxes, kept while the world does not change
+		static List<BoxCollider> Boxes()
+		{
+			if (boxesVersion != Engine.Version) { boxes = Engine.FindAll<BoxCollider>(); boxesVersion = Engine.Version; }
+			return boxes;
+		}
+
+		static readonly Dictionary<BoxCollider, Vector3[]> bounds = new Dictionary<BoxCollider, Vector3[]>();
+		static readonly Dictionary<(BoxCollider, BoxCollider), Collision> contacts = new Dictionary<(BoxCollider, BoxCollider), Collision>();
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = -5)
 		{
@@ -161,7 +183,7 @@ namespace UnityEngine
 		{
 			hitInfo = new RaycastHit();
 			bool found = false;
-			foreach (BoxCollider box in Engine.FindAll<BoxCollider>())
+			foreach (BoxCollider box in Boxes())
 			{
 				RaycastHit hit;
 				if ((layerMask & (1 << box.gameObject.layer)) == 0 || !box.Raycast(origin, direction, distance, out hit)) continue;
@@ -171,24 +193,65 @@ namespace UnityEngine
 			return found;
 		}
 
-		// one fixed step: bodies move, then trigger messages for boxes that start, go on or stop overlapping
+		// one fixed step: bodies move; a body whose solid box now overlaps another solid box goes back and stops;
+		// then trigger and collision messages for boxes that start, go on or stop touching
 		internal static void Step()
 		{
-			foreach (Rigidbody body in Engine.FindAll<Rigidbody>()) body.transform.position += body.velocity * Time.deltaTime;
-			List<BoxCollider> boxes = Engine.FindAll<BoxCollider>();
-			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-			for (int i = 0; i < boxes.Count; i++)
-				for (int j = i + 1; j < boxes.Count; j++)
+			List<Rigidbody> bodies = Engine.FindAll<Rigidbody>();
+			Dictionary<Rigidbody, Vector3> before = bodies.ToDictionary(b => b, b => b.transform.position);
+			foreach (Rigidbody body in bodies) body.transform.position += body.velocity * Time.deltaTime;
+			List<BoxCollider> boxes = Boxes();
+			bounds.Clear();
+			Dictionary<BoxCollider, Rigidbody> owners = boxes.ToDictionary(box => box, box => box.attachedRigidbody);
+			HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
+			foreach (BoxCollider a in boxes.Where(box => owners[box]))
+				foreach (BoxCollider b in boxes)
 				{
-					BoxCollider a = boxes[i], b = boxes[j];
-					if (!(a.isTrigger || b.isTrigger) || !(a.attachedRigidbody || b.attachedRigidbody) || a.attachedRigidbody == b.attachedRigidbody && a.attachedRigidbody) continue;
-					if (!Overlap(a, b)) continue;
+					Rigidbody ra = owners[a], rb = owners[b];
+					if (a == b || ra == rb || rb && now.Contains((b, a)) || touching.Contains((b, a))) continue;
+					bool solid = !a.isTrigger && !b.isTrigger, wasTouching = touching.Contains((a, b));
+					if (!Overlap(a, b, solid && wasTouching ? 0.05f : 0f)) continue;
 					now.Add((a, b));
-					Notify(a, b, touching.Contains((a, b)) ? "OnTriggerStay" : "OnTriggerEnter");
+					if (!solid) { Notify(a, b, wasTouching ? "OnTriggerStay" : "OnTriggerEnter"); continue; }
+					Vector3 relative = ra.velocity - (rb ? rb.velocity : Vector3.zero);
+					foreach (Rigidbody body in new[] { ra, rb })
+						if (body && Overlap(a, b, 0f)) { body.transform.position = before[body]; body.velocity = Vector3.zero; bounds.Clear(); }
+					contacts[(a, b)] = Contact(a, b, relative);
+					Collide(a, b, wasTouching ? "OnCollisionStay" : "OnCollisionEnter");
 				}
-			foreach ((Collider, Collider) pair in touching) if (!now.Contains(pair) && pair.Item1 && pair.Item2) Notify(pair.Item1, pair.Item2, "OnTriggerExit");
+			foreach ((BoxCollider, BoxCollider) pair in touching)
+				if (!now.Contains(pair) && pair.Item1 && pair.Item2)
+				{
+					if (pair.Item1.isTrigger || pair.Item2.isTrigger) Notify(pair.Item1, pair.Item2, "OnTriggerExit");
+					else Collide(pair.Item1, pair.Item2, "OnCollisionExit");
+				}
+			foreach ((BoxCollider, BoxCollider) pair in touching.Where(p => !now.Contains(p))) contacts.Remove(pair);
 			touching.Clear();
 			touching.UnionWith(now);
+		}
+
+		// the contact in the middle of where the boxes meet, its normal from b toward a along the shallowest side
+		static Collision Contact(BoxCollider a, BoxCollider b, Vector3 relative)
+		{
+			Vector3 amin, amax, bmin, bmax;
+			Bounds(a, out amin, out amax);
+			Bounds(b, out bmin, out bmax);
+			Vector3 lo = new Vector3(Math.Max(amin.x, bmin.x), Math.Max(amin.y, bmin.y), Math.Max(amin.z, bmin.z));
+			Vector3 hi = new Vector3(Math.Min(amax.x, bmax.x), Math.Min(amax.y, bmax.y), Math.Min(amax.z, bmax.z));
+			Vector3 depth = hi - lo, away = (amin + amax - bmin - bmax) / 2;
+			Vector3 normal = depth.x <= depth.y && depth.x <= depth.z ? new Vector3(Math.Sign(away.x), 0, 0)
+				: depth.y <= depth.z ? new Vector3(0, Math.Sign(away.y), 0) : new Vector3(0, 0, Math.Sign(away.z));
+			return new Collision { relativeVelocity = relative, contacts = new[] { new ContactPoint { point = (lo + hi) / 2, normal = normal, thisCollider = a } } };
+		}
+
+		// each side hears of the other: a with the contact as it is, b with it turned round
+		static void Collide(BoxCollider a, BoxCollider b, string message)
+		{
+			Collision hit;
+			if (!contacts.TryGetValue((a, b), out hit)) hit = new Collision();
+			ContactPoint[] turned = hit.contacts.Select(c => new ContactPoint { point = c.point, normal = -c.normal, thisCollider = b }).ToArray();
+			Tell(a, hit, message);
+			Tell(b, new Collision { relativeVelocity = -hit.relativeVelocity, contacts = turned }, message);
 		}
 
 		static void Notify(Collider a, Collider b, string message)
@@ -197,18 +260,28 @@ namespace UnityEngine
 			Tell(b, a, message);
 		}
 
-		static void Tell(Collider self, Collider other, string message)
+		static void Tell(Collider self, object argument, string message)
 		{
-			foreach (Component c in self.gameObject.components.ToList()) if (c is MonoBehaviour && ((MonoBehaviour)c).enabled) Engine.Send(c, message, other);
+			foreach (Component c in self.gameObject.components.ToList()) if (c is MonoBehaviour && ((MonoBehaviour)c).enabled) Engine.Send(c, message, argument);
 		}
 
-		// world-aligned bounds of both boxes
-		static bool Overlap(BoxCollider a, BoxCollider b)
+		// world-aligned bounds of a box, once a step while nothing moves
+		static void Bounds(BoxCollider box, out Vector3 min, out Vector3 max)
 		{
-			Vector3[] ca = a.Corners(), cb = b.Corners();
-			return Math.Max(ca.Min(p => p.x), cb.Min(p => p.x)) <= Math.Min(ca.Max(p => p.x), cb.Max(p => p.x))
-				&& Math.Max(ca.Min(p => p.y), cb.Min(p => p.y)) <= Math.Min(ca.Max(p => p.y), cb.Max(p => p.y))
-				&& Math.Max(ca.Min(p => p.z), cb.Min(p => p.z)) <= Math.Min(ca.Max(p => p.z), cb.Max(p => p.z));
+			Vector3[] b;
+			if (!bounds.TryGetValue(box, out b)) { box.Bounds(out min, out max); bounds[box] = new[] { min, max }; return; }
+			min = b[0];
+			max = b[1];
+		}
+
+		// the boxes' world-aligned bounds meet, or come within the margin
+		static bool Overlap(BoxCollider a, BoxCollider b, float margin)
+		{
+			Vector3 amin, amax, bmin, bmax;
+			Bounds(a, out amin, out amax);
+			Bounds(b, out bmin, out bmax);
+			return amin.x <= bmax.x + margin && bmin.x <= amax.x + margin && amin.y <= bmax.y + margin && bmin.y <= amax.y + margin
+				&& amin.z <= bmax.z + margin && bmin.z <= amax.z + margin;
 		}
 	}
 }

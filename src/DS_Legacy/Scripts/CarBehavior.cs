@@ -298,6 +298,7 @@ public class CarBehavior : MonoBehaviour {
 			overrideThrottle = 0;
 			carControl.brake = 0.3f;
 		}
+		carControl.throttle = Mathf.Min(carControl.throttle, overrideThrottle);
 		
 		// Manual forceforces with keyboard (for testing)
 		testForceManual();
