@@ -149,7 +149,7 @@ public class EndlessJobs
 		Input.SetAxis("Vertical", 1);
 		try
 		{
-			Player.Wait(6);
+			Player.Wait(4.5f); // above 60 km/h, still on the first tile, a straight one
 			Assert.Equal(6, lanes.FinalMultiplier);
 			foreach (int[] row in new[] { new[] { 1, 10 }, new[] { 3, 3 }, new[] { 4, 0 } })
 			{
