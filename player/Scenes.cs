@@ -54,13 +54,8 @@ public static partial class Scenes
 			foreach (SkillStruct s in gSkillReg.Skills.Values) Resources.Register("UI/Skill/" + s.FieldFileName, Art(s.FieldFileName, 600, 150).gameObject);
 
 			foreach (string name in new[] { "caption_records", "caption_general", "field_empty" }) Resources.Register("UI/Statistics/" + name, Art(name, 600, 100).gameObject);
-			foreach (string name in new[] { "field_record", "field_general" })
-			{
-				StatisticField field = Art(name, 600, 100).gameObject.AddComponent<StatisticField>();
-				Fill(field);
-				Stack(field);
-				Resources.Register("UI/Statistics/" + name, field.gameObject);
-			}
+			foreach (string name in new[] { "field_record", "field_general" }) Resources.Register("UI/Statistics/" + name, Statistic(name));
+			Resources.Register("UI/CountEndless/tip_balance", Statistic("tip_balance"));
 
 			CityPrefabs();
 
@@ -146,6 +141,17 @@ public static partial class Scenes
 			case "CC_Endless":
 				Endless();
 				break;
+			case "Menu_Count_Endless":
+				CountEndlessController count = Script<CountEndlessController>("CountEndless");
+				Fill(count);
+				count.PosTexts = new List<GUIText> { count.digPoints, count.digTime, count.digDistance, count.digSkills, count.digEarnings };
+				count.PosFields = count.PosTexts.Select(t => Art("PosField", 400, 50)).ToList();
+				Slide(count.ButtonMenu, false);
+				Slide(count.ButtonRetry, false);
+				Fade(count.ButtonVAd);
+				Fade(count.vaInfo);
+				Script<AudioSource>("CountMusic").gameObject.AddComponent<GetAudioData>();
+				break;
 			case "Menu_Skills":
 				Fill(Script<UiClickManager>("SkillMenu").gameObject.AddComponent<SkillMenuController>());
 				break;
@@ -188,6 +194,15 @@ public static partial class Scenes
 		art.transform.localScale = Vector3.zero;
 		art.pixelInset = new Rect(-width / 2, -height / 2, width, height);
 		return art;
+	}
+
+	// a caption and its value on a field
+	static GameObject Statistic(string name)
+	{
+		StatisticField field = Art(name, 600, 100).gameObject.AddComponent<StatisticField>();
+		Fill(field);
+		Stack(field);
+		return field.gameObject;
 	}
 
 	// the parts of a list's field sit on its centre; their pixel insets and offsets place them
