@@ -1,6 +1,8 @@
 // Stand-in for Unity's physics, plain: raycasts and trigger messages against the scene's BoxColliders
 // (boxes in their transform's space); a Rigidbody moves by its velocity and a force changes that velocity.
-// A body's solid box that runs into another solid box is stopped where it was, and both hear of it.
+// A body on WheelColliders rolls along its forward by their motor and brake torque and turns by their
+// steering, and falls while none touches the ground. A body's solid box that runs into another solid
+// box is stopped where it was, and both hear of it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -198,6 +200,11 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			List<Rigidbody> bodies = Engine.FindAll<Rigidbody>();
+			foreach (Rigidbody body in bodies)
+			{
+				WheelCollider[] wheels = body.gameObject.GetComponentsInChildren<WheelCollider>();
+				if (wheels.Length > 0) Roll(body, wheels);
+			}
 			Dictionary<Rigidbody, Vector3> before = bodies.ToDictionary(b => b, b => b.transform.position);
 			foreach (Rigidbody body in bodies) body.transform.position += body.velocity * Time.deltaTime;
 			List<BoxCollider> boxes = Boxes();
@@ -228,6 +235,30 @@ namespace UnityEngine
 			foreach ((BoxCollider, BoxCollider) pair in touching.Where(p => !now.Contains(p))) contacts.Remove(pair);
 			touching.Clear();
 			touching.UnionWith(now);
+		}
+
+		// the front wheels (ahead of the body's centre) steer; the wheelbase runs from the front to the rear ones
+		static void Roll(Rigidbody body, WheelCollider[] wheels)
+		{
+			Transform t = body.transform;
+			float dt = Time.deltaTime, drive = 0, brake = 0, steer = 0, front = 0, rear = 0;
+			int grounded = 0, steered = 0;
+			foreach (WheelCollider wheel in wheels)
+			{
+				float z = t.InverseTransformPoint(wheel.transform.position).z;
+				if (z > 0) { front = Math.Max(front, z); steer += wheel.steerAngle; steered++; }
+				else rear = Math.Min(rear, z);
+				WheelHit hit;
+				if (!wheel.GetGroundHit(out hit)) continue;
+				grounded++;
+				drive += wheel.motorTorque / wheel.radius;
+				brake += Math.Abs(wheel.brakeTorque) / wheel.radius;
+			}
+			float speed = Vector3.Dot(body.velocity, t.forward) + drive / body.mass * dt, slow = (brake / body.mass + 0.3f) * dt;
+			speed = Math.Abs(speed) <= slow ? 0 : speed - Math.Sign(speed) * slow;
+			float angle = steered > 0 ? steer / steered : 0, wheelBase = Math.Max(front - rear, 1f);
+			t.rotation = Quaternion.AngleAxis(speed * (float)(Math.Tan(angle * Math.PI / 180) / wheelBase * 180 / Math.PI) * dt, Vector3.up) * t.rotation;
+			body.velocity = t.forward * speed + Vector3.up * (grounded > 0 ? 0 : body.velocity.y - 9.81f * dt);
 		}
 
 		// the contact in the middle of where the boxes meet, its normal from b toward a along the shallowest side

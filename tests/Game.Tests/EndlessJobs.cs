@@ -4,15 +4,8 @@ using Xunit;
 
 public class EndlessJobs
 {
-	static GamePlayHandler ToEndless()
-	{
-		Game.ToMainMenu();
-		Player.Click("ButtonStart");
-		Player.Click("ButtonEndless");
-		Player.Wait(4);
-		Assert.Equal("CC_Endless", Application.loadedLevelName);
-		return Game.Find<GamePlayHandler>("Supervisor");
-	}
+	// the run's own rules, in a city without traffic
+	static GamePlayHandler ToEndless() { return City.WithoutTraffic(); }
 
 	static float Shown(string name) { return float.Parse(Game.Find<GUIText>(name).text.Replace(".", ""), System.Globalization.CultureInfo.InvariantCulture); }
 

@@ -1,0 +1,28 @@
+using UnityEngine;
+using Xunit;
+
+// The endless run's city, entered as a person does from the main menu.
+static class City
+{
+	public static GamePlayHandler Enter()
+	{
+		Game.ToMainMenu();
+		Player.Click("ButtonStart");
+		Player.Click("ButtonEndless");
+		Player.Wait(4);
+		Assert.Equal("CC_Endless", Application.loadedLevelName);
+		return Game.Find<GamePlayHandler>("Supervisor");
+	}
+
+	// the city without its own random traffic, so that only the cars a test puts there drive
+	public static GamePlayHandler WithoutTraffic()
+	{
+		GamePlayHandler gp = Enter();
+		WorldTrafficControl traffic = gp.GetComponent<WorldTrafficControl>();
+		traffic.minCarCount = traffic.maxCarCount = 0;
+		Player.Wait(0.5f); // a spawn under way comes out after 0.3 s
+		foreach (NpcEngine car in Engine.FindAll<NpcEngine>()) Object.Destroy(car.gameObject);
+		Player.Wait(0.02f);
+		return gp;
+	}
+}

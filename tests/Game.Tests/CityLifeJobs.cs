@@ -1,0 +1,127 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CityLifeJobs
+{
+	static WorldTrafficControl Traffic(GamePlayHandler gp) { return gp.GetComponent<WorldTrafficControl>(); }
+
+	// the intersection's traffic lights, put up with their stoppers where the street ahead of the start is
+	static TrafficLightControl LightsAhead(GamePlayHandler gp, bool cycling)
+	{
+		GameObject crossing = gp.GetComponent<WorldTileManager>().TileSources.First(t => t.name == "road_intersection");
+		GameObject lights = (GameObject)Object.Instantiate(crossing.transform.FindChild("road/trafficlights").gameObject, new Vector3(0, 0, 72), Quaternion.identity);
+		lights.GetComponent<TrafficLightControl>().enabled = cycling;
+		return lights.GetComponent<TrafficLightControl>();
+	}
+
+	[Fact]
+	public void TrafficSpawnsWithinItsLimitAndDrivesAlongTheLanes()
+	{
+		GamePlayHandler gp = City.Enter();
+		Input.SetAxis("Vertical", 0.4f);
+		try { Player.Wait(8); } finally { Input.SetAxis("Vertical", 0); }
+		NpcDefault[] cars = Engine.FindAll<NpcDefault>().ToArray();
+		Assert.NotEmpty(cars);
+		Assert.InRange(Traffic(gp).activeNpcs, cars.Length, Traffic(gp).allowedCars);
+		Assert.Equal(6, Traffic(gp).allowedCars);
+		Vector3[] before = cars.Select(c => c.transform.position).ToArray();
+		Player.Wait(1);
+		Assert.Contains(cars, c => c && Vector3.Distance(before[System.Array.IndexOf(cars, c)], c.transform.position) > 3);
+		Assert.All(cars.Where(c => c), c => Assert.InRange(FromLanes(c.transform.position), 0, 2));
+	}
+
+	// how far a point is from the nearest stretch between two linked waypoints, drawn on by 6 m at each end
+	// across the gap to the next tile's chain
+	static float FromLanes(Vector3 p)
+	{
+		return Engine.FindAll<NpcWaypoint>().Where(w => w.NextChainLink).Min(w =>
+		{
+			Vector3 a = w.transform.position, ab = w.NextChainLink.transform.position - a;
+			float reach = 6 / ab.magnitude;
+			return Vector3.Distance(p, a + ab * Mathf.Clamp(Vector3.Dot(p - a, ab) / Vector3.Dot(ab, ab), -reach, 1 + reach));
+		});
+	}
+
+	[Fact]
+	public void TheSpawnLimitFollowsTheLanes()
+	{
+		GamePlayHandler gp = City.Enter();
+		foreach (int[] row in new[] { new[] { 1, 4 }, new[] { 3, 9 }, new[] { 6, 14 } })
+		{
+			gp.tileLanes = row[0];
+			Player.Wait(0.02f);
+			Assert.Equal(row[1], Traffic(gp).allowedCars);
+		}
+		Traffic(gp).activeNpcs = Traffic(gp).allowedCars;
+		Player.Wait(0.02f);
+		Assert.False(Traffic(gp).requestReady);
+	}
+
+	[Fact]
+	public void EachCrossingCyclesItsDirectionsAndSetsTheStoppers()
+	{
+		GamePlayHandler gp = City.WithoutTraffic();
+		TrafficLightControl control = LightsAhead(gp, true);
+		Player.Wait(5);
+		TrafficLight[] first = control.vLight[0].stop ? control.vLight : control.hLight, second = first == control.vLight ? control.hLight : control.vLight;
+		Assert.All(first, l => Assert.True(l.stop && l.transform.FindChild("trigger").gameObject.layer == 11));
+		Assert.All(second, l => Assert.True(!l.stop && l.transform.FindChild("trigger").gameObject.layer == 2 && l.LightChipsGreen[0].enabled));
+		Player.Wait(23);
+		Assert.All(first, l => Assert.False(l.stop));
+		Assert.All(second, l => Assert.True(l.stop && l.LightChipsRed[0].enabled));
+	}
+
+	[Fact]
+	public void ACarStopsAtARedStopperAndGoesOnGreen()
+	{
+		GamePlayHandler gp = City.WithoutTraffic();
+		TrafficLight light = LightsAhead(gp, false).vLight[0];
+		light.State = TrafficLight.States.Stop;
+		NpcDefault car = ((GameObject)Object.Instantiate(Traffic(gp).availableCars[0].Prefabs[0], new Vector3(2, 0.5f, 10), Quaternion.identity)).GetComponent<NpcDefault>();
+		Player.Wait(10);
+		Assert.True(car.iWaitForLight);
+		Assert.InRange(car.transform.position.z, 40, 58);
+		Assert.True(car.myKmh < 1);
+		light.State = TrafficLight.States.Go;
+		Player.Wait(10);
+		Assert.True(car.transform.position.z > 62);
+	}
+
+	[Fact]
+	public void ParkedCarsFillTheBaysAheadAndLeaveFarBehind()
+	{
+		GamePlayHandler gp = City.WithoutTraffic();
+		NpcParker[] parked = Engine.FindAll<NpcParker>().ToArray();
+		Assert.NotEmpty(parked);
+		Transform[] bays = Engine.FindAll<TileProperties>().SelectMany(t => t.Parking.Left.Concat(t.Parking.Right).Concat(t.Parking.Intersection)).ToArray();
+		Assert.All(parked, p => Assert.Contains(bays, b => Vector3.Distance(b.position, p.transform.position) < 0.6f));
+		TileProperties first = gp.currentTile;
+		NpcParker[] onFirst = parked.Where(p => Mathf.Abs(p.transform.position.z) < 50).ToArray();
+		Assert.Equal(onFirst.Length, first.Parking.activeLeft + first.Parking.activeRight);
+		Input.SetAxis("Vertical", 1);
+		try { Player.Wait(12); } finally { Input.SetAxis("Vertical", 0); }
+		Assert.True(first);
+		Assert.All(onFirst, p => Assert.False(p));
+		Assert.Equal(0, first.Parking.activeLeft + first.Parking.activeRight);
+	}
+
+	[Fact]
+	public void SpeedingBringsAPoliceCarNearbyIntoPursuit()
+	{
+		GamePlayHandler gp = City.WithoutTraffic();
+		WorldPoliceControl police = gp.GetComponent<WorldPoliceControl>();
+		NpcPolice cop = ((GameObject)Object.Instantiate(Traffic(gp).availableCars[1].Prefabs[0], new Vector3(-2, 0.5f, 150), Quaternion.Euler(0, 180, 0))).GetComponent<NpcPolice>();
+		Player.Wait(1);
+		Assert.False(police.Violation);
+		Assert.Equal(NpcPolice.TaskCollection.Normal, cop.Task);
+		Input.SetAxis("Vertical", 1);
+		try { Player.Wait(6); } finally { Input.SetAxis("Vertical", 0); }
+		Assert.True(police.Violation);
+		Assert.Equal(NpcPolice.TaskCollection.Pursue, cop.Task);
+		Assert.Equal(1, police.Pursuer);
+		Assert.NotEqual(NpcPoliceFx.Mode.Off, cop.GetComponent<NpcPoliceFx>().mode);
+		Assert.True(cop.GetComponent<NpcPoliceFx>().SirenLeft.renderer.enabled);
+	}
+
+}
