@@ -90,8 +90,9 @@ public static partial class Scenes
 		return new TileProperties.stringAndRange { PrefabName = prefab, type = type, chanceOfThousand = new Vector2(from, to) };
 	}
 
-	// a tile of 100 m by 100 m centred on its object, with its ground and one lightmap; what lies on its road
-	// goes into the child "road", turned as the tile runs (along z, or along x)
+	// a tile of 100 m by 100 m, its object at the middle of its rear edge (its left edge when it runs along x),
+	// with its ground and one lightmap; what lies on its road goes into the child "road" at its centre, turned as
+	// the tile runs; the next tile along starts 50 m ahead of the centre, the one behind 150 m back
 	static Transform Tile(string name, TileProperties.TileType type, int lightmap, bool vertical, out TileProperties tile)
 	{
 		tile = Script<TileProperties>(name);
@@ -99,13 +100,14 @@ public static partial class Scenes
 		tile.LaneCount = 2;
 		tile.IsVertical = vertical;
 		tile.LightMapIndices = new[] { lightmap };
-		Object("center", tile.transform);
-		Box("collider_base", tile.transform, new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100), "Ground");
-		Transform road = Point("road", tile.transform, Vector3.zero, vertical ? 0 : 90);
+		Vector3 centre = vertical ? new Vector3(0, 0, 50) : new Vector3(50, 0, 0);
+		Point("center", tile.transform, centre);
+		Box("collider_base", tile.transform, centre + new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100), "Ground");
+		Transform road = Point("road", tile.transform, centre, vertical ? 0 : 90);
 		tile.SpawnPointNode = Object("spawnpoints", road);
 		tile.WaypointNode = Object("waypoints", road);
-		tile.Neighbor.Front.Origine = Point("front", road, new Vector3(0, 0, 100));
-		tile.Neighbor.Rear.Origine = Point("rear", road, new Vector3(0, 0, -100));
+		tile.Neighbor.Front.Origine = Point("front", road, new Vector3(0, 0, 50));
+		tile.Neighbor.Rear.Origine = Point("rear", road, new Vector3(0, 0, -150));
 		return road;
 	}
 
@@ -140,7 +142,7 @@ public static partial class Scenes
 		Transform road = Tile(name, TileProperties.TileType.TwoDirections, 0, vertical, out tile);
 		tile.Neighbor.Front.Companions = tile.Neighbor.Rear.Companions = vertical
 			? new[] { Companion("road_straight", 0, 700), Companion("road_intersection", 700, 1000) }
-			: new[] { Companion("road_straight_h", 0, 1000) };
+			: new[] { Companion("road_straight_h", 0, 700), Companion("road_intersection", 700, 1000) };
 		foreach (int side in new[] { -1, 1 })
 		{
 			Box("sidewalk", road, new Vector3(side * 7, 0.075f, 0), new Vector3(3, 0.15f, 100), "Sidewalk");
@@ -167,8 +169,8 @@ public static partial class Scenes
 	{
 		TileProperties tile;
 		Transform road = Tile("road_intersection", TileProperties.TileType.Intersection, 1, true, out tile);
-		tile.Neighbor.Left.Origine = Point("left", road, new Vector3(-100, 0, 0));
-		tile.Neighbor.Right.Origine = Point("right", road, new Vector3(100, 0, 0));
+		tile.Neighbor.Left.Origine = Point("left", road, new Vector3(-150, 0, 0));
+		tile.Neighbor.Right.Origine = Point("right", road, new Vector3(50, 0, 0));
 		tile.Neighbor.Front.Companions = tile.Neighbor.Rear.Companions = new[] { Companion("road_straight", 0, 1000) };
 		tile.Neighbor.Left.Companions = tile.Neighbor.Right.Companions = new[] { Companion("road_straight_h", 0, 1000) };
 		foreach (Vector2 corner in new[] { new Vector2(-1, -1), new Vector2(-1, 1), new Vector2(1, -1), new Vector2(1, 1) })
@@ -335,7 +337,7 @@ public static partial class Scenes
 			typeof(MultiplierFromOvertake), typeof(OnceBonusOvertake), typeof(OnceBonusDistance), typeof(OnceBonusTime) })
 			gp.gameObject.AddComponent(score);
 		GameObject first = (GameObject)UnityEngine.Object.Instantiate(tiles[0]);
-		Point("_startPos", first.transform, new Vector3(2, 0, -20));
+		Point("_startPos", first.transform, new Vector3(2, 0, 30));
 		Object("spawnPos");
 	}
 }

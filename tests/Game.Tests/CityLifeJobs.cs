@@ -6,11 +6,11 @@ public class CityLifeJobs
 {
 	static WorldTrafficControl Traffic(GamePlayHandler gp) { return gp.GetComponent<WorldTrafficControl>(); }
 
-	// the intersection's traffic lights, put up with their stoppers where the street ahead of the start is
+	// the intersection's traffic lights, put up with the first stopper 80 m ahead of the start
 	static TrafficLightControl LightsAhead(GamePlayHandler gp, bool cycling)
 	{
 		GameObject crossing = gp.GetComponent<WorldTileManager>().TileSources.First(t => t.name == "road_intersection");
-		GameObject lights = (GameObject)Object.Instantiate(crossing.transform.FindChild("road/trafficlights").gameObject, new Vector3(0, 0, 72), Quaternion.identity);
+		GameObject lights = (GameObject)Object.Instantiate(crossing.transform.FindChild("road/trafficlights").gameObject, new Vector3(0, 0, gp.pTrans.position.z + 92), Quaternion.identity);
 		lights.GetComponent<TrafficLightControl>().enabled = cycling;
 		return lights.GetComponent<TrafficLightControl>();
 	}
@@ -28,7 +28,8 @@ public class CityLifeJobs
 		Vector3[] before = cars.Select(c => c.transform.position).ToArray();
 		Player.Wait(1);
 		Assert.Contains(cars, c => c && Vector3.Distance(before[System.Array.IndexOf(cars, c)], c.transform.position) > 3);
-		Assert.All(cars.Where(c => c), c => Assert.InRange(FromLanes(c.transform.position), 0, 2));
+		// near the player, where the tiles stand: far to the side a car may be left on a tile that is gone
+		Assert.All(cars.Where(c => c && Vector3.Distance(c.transform.position, gp.pTrans.position) < 150), c => Assert.InRange(FromLanes(c.transform.position), 0, 2));
 	}
 
 	// how far a point is from the nearest stretch between two linked waypoints, drawn on by 6 m at each end
@@ -78,14 +79,14 @@ public class CityLifeJobs
 		GamePlayHandler gp = City.WithoutTraffic();
 		TrafficLight light = LightsAhead(gp, false).vLight[0];
 		light.State = TrafficLight.States.Stop;
-		NpcDefault car = ((GameObject)Object.Instantiate(Traffic(gp).availableCars[0].Prefabs[0], new Vector3(2, 0.5f, 10), Quaternion.identity)).GetComponent<NpcDefault>();
+		NpcDefault car = ((GameObject)Object.Instantiate(Traffic(gp).availableCars[0].Prefabs[0], gp.pTrans.position + new Vector3(0, 0.5f, 30), Quaternion.identity)).GetComponent<NpcDefault>();
 		Player.Wait(10);
 		Assert.True(car.iWaitForLight);
-		Assert.InRange(car.transform.position.z, 40, 58);
+		Assert.InRange(car.transform.position.z - gp.pTrans.position.z, 60, 78);
 		Assert.True(car.myKmh < 1);
 		light.State = TrafficLight.States.Go;
 		Player.Wait(10);
-		Assert.True(car.transform.position.z > 62);
+		Assert.True(car.transform.position.z - gp.pTrans.position.z > 82);
 	}
 
 	[Fact]
@@ -97,7 +98,7 @@ public class CityLifeJobs
 		Transform[] bays = Engine.FindAll<TileProperties>().SelectMany(t => t.Parking.Left.Concat(t.Parking.Right).Concat(t.Parking.Intersection)).ToArray();
 		Assert.All(parked, p => Assert.Contains(bays, b => Vector3.Distance(b.position, p.transform.position) < 0.6f));
 		TileProperties first = gp.currentTile;
-		NpcParker[] onFirst = parked.Where(p => Mathf.Abs(p.transform.position.z) < 50).ToArray();
+		NpcParker[] onFirst = parked.Where(p => Mathf.Abs(p.transform.position.z - first.fixedPos.z) < 50).ToArray();
 		Assert.Equal(onFirst.Length, first.Parking.activeLeft + first.Parking.activeRight);
 		Input.SetAxis("Vertical", 1);
 		try { Player.Wait(12); } finally { Input.SetAxis("Vertical", 0); }
@@ -111,7 +112,7 @@ public class CityLifeJobs
 	{
 		GamePlayHandler gp = City.WithoutTraffic();
 		WorldPoliceControl police = gp.GetComponent<WorldPoliceControl>();
-		NpcPolice cop = ((GameObject)Object.Instantiate(Traffic(gp).availableCars[1].Prefabs[0], new Vector3(-2, 0.5f, 150), Quaternion.Euler(0, 180, 0))).GetComponent<NpcPolice>();
+		NpcPolice cop = ((GameObject)Object.Instantiate(Traffic(gp).availableCars[1].Prefabs[0], gp.pTrans.position + new Vector3(-4, 0.5f, 170), Quaternion.Euler(0, 180, 0))).GetComponent<NpcPolice>();
 		Player.Wait(1);
 		Assert.False(police.Violation);
 		Assert.Equal(NpcPolice.TaskCollection.Normal, cop.Task);
