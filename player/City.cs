@@ -47,6 +47,7 @@ public static partial class Scenes
 		box.size = new Vector3(1.8f, 1.1f, 4.2f);
 		car.AddComponent<CarDynamics>();
 		car.AddComponent<AxisCarController>();
+		car.AddComponent<MobileCarController>().enabled = false; // the touch controller, off while the axes drive
 		car.AddComponent<Drivetrain>();
 		Wheel[] wheels = new[] { "WheelFL", "WheelFR", "WheelRL", "WheelRR" }.Select((w, i) => Object(w, car.transform).AddComponent<Wheel>()).ToArray();
 		for (int i = 0; i < 4; i++) wheels[i].transform.localPosition = new Vector3(i % 2 == 0 ? -0.8f : 0.8f, 0.34f, i < 2 ? 1.3f : -1.3f);

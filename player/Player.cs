@@ -18,10 +18,10 @@ public static class Player
 
 	public static void Wait(float seconds) { Engine.Run(seconds); }
 
-	/// <summary>A mouse click on the element of that name, at a point that no other enabled element covers.</summary>
-	public static bool Click(string name)
+	/// <summary>A mouse click on the element of that name (the nth of them on the screen, else the newest), at a point that no other enabled element covers.</summary>
+	public static bool Click(string name, int nth = 0)
 	{
-		Vector3? point = PointOn(name);
+		Vector3? point = PointOn(name, nth);
 		if (point == null) { Console.WriteLine("nothing named '" + name + "' on the screen"); return false; }
 		Input.mousePosition = point.Value;
 		Input.SetMouseButton(true);
@@ -54,10 +54,11 @@ public static class Player
 		Engine.Frame();
 	}
 
-	static Vector3? PointOn(string name)
+	static Vector3? PointOn(string name, int nth)
 	{
 		List<GUITexture> textures = Engine.FindAll<GUITexture>();
-		GUITexture target = textures.LastOrDefault(t => t.name == name && OnScreen(t)); // the newest: a dialog is over the scene
+		List<GUITexture> named = textures.Where(t => t.name == name && OnScreen(t)).ToList();
+		GUITexture target = nth > 0 ? named.ElementAtOrDefault(nth - 1) : named.LastOrDefault(); // the newest: a dialog is over the scene
 		if (target != null)
 		{
 			Rect r = target.GetScreenRect();

@@ -18,7 +18,7 @@ public static class Program
 			Console.WriteLine("> " + line.Trim());
 			switch (word[0])
 			{
-				case "click": Player.Click(arg); break;
+				case "click": Click(arg); break;
 				case "key": Player.Key(arg); break;
 				case "drag": string[] d = arg.Split(' '); Player.Drag(Number(d[0]), Number(d[1])); break;
 				case "axis": string[] a = arg.Split(' '); Input.SetAxis(a[0], Number(a[1])); break;
@@ -29,6 +29,14 @@ public static class Program
 			}
 		}
 		return 0;
+	}
+
+	// "click NAME N": the Nth element of that name, as the screen lists them
+	static void Click(string arg)
+	{
+		int space = arg.LastIndexOf(' '), nth;
+		if (space > 0 && int.TryParse(arg.Substring(space + 1), out nth)) Player.Click(arg.Substring(0, space), nth);
+		else Player.Click(arg);
 	}
 
 	static float Number(string text) { return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); }

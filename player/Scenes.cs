@@ -58,6 +58,7 @@ public static partial class Scenes
 			Resources.Register("UI/CountEndless/tip_balance", Statistic("tip_balance"));
 
 			CityPrefabs();
+			MissionPrefabs();
 
 			foreach (CarClass car in gCarReg.CarsByName.Values)
 			{
@@ -152,6 +153,9 @@ public static partial class Scenes
 				Fade(count.vaInfo);
 				Script<AudioSource>("CountMusic").gameObject.AddComponent<GetAudioData>();
 				break;
+			case "Menu_Missions":
+				MissionBrowser();
+				break;
 			case "Menu_Skills":
 				Fill(Script<UiClickManager>("SkillMenu").gameObject.AddComponent<SkillMenuController>());
 				break;
@@ -162,6 +166,8 @@ public static partial class Scenes
 				Fill(Script<UiClickManager>("Credits").gameObject.AddComponent<CreditsController>());
 				break;
 			default:
+				MissionProperties mission = gMissionReg.Missions.FirstOrDefault(m => m.InternalSceneName == name);
+				if (mission != null) { Mission(mission); break; }
 				Console.WriteLine("[Player]: scene '" + name + "' is not built yet");
 				break;
 		}
@@ -214,10 +220,14 @@ public static partial class Scenes
 
 	// ---- building blocks ----
 
+	// a child stands at its parent, turned as it is
 	static GameObject Object(string name, Transform parent = null)
 	{
 		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent;
+		if (parent == null) return go;
+		go.transform.parent = parent;
+		go.transform.localPosition = Vector3.zero;
+		go.transform.localRotation = Quaternion.identity;
 		return go;
 	}
 

@@ -14,10 +14,11 @@ static class City
 		return Game.Find<GamePlayHandler>("Supervisor");
 	}
 
-	// the city without its own random traffic, so that only the cars a test puts there drive
-	public static GamePlayHandler WithoutTraffic()
+	public static GamePlayHandler WithoutTraffic() { return StopTraffic(Enter()); }
+
+	// no more random traffic, so that only the cars a test puts there drive
+	public static GamePlayHandler StopTraffic(GamePlayHandler gp)
 	{
-		GamePlayHandler gp = Enter();
 		WorldTrafficControl traffic = gp.GetComponent<WorldTrafficControl>();
 		traffic.minCarCount = traffic.maxCarCount = 0;
 		Player.Wait(0.5f); // a spawn under way comes out after 0.3 s

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -92,5 +93,15 @@ public class Registries
 		Assert.True(gMissionReg.ShouldReGenerate());
 		gMissionReg.SetGenerateStamp();
 		Assert.False(gMissionReg.ShouldReGenerate());
+	}
+
+	[Fact]
+	public void YesterdaysSlotsAreRegeneratedAndRarityMultipliesTheReward()
+	{
+		PlayerPrefs.SetString(gEncrypt.ToDB("RSjQYwbd"), gEncrypt.ToDB(System.DateTime.Today.AddMinutes(-1).ToFileTime().ToString()));
+		Assert.True(gMissionReg.ShouldReGenerate());
+		PlayerPrefs.SetString(gEncrypt.ToDB("RSjQYwbd"), gEncrypt.ToDB(System.DateTime.Today.AddMinutes(1).ToFileTime().ToString()));
+		Assert.False(gMissionReg.ShouldReGenerate());
+		Assert.Equal(new[] { 1050, 1575, 3150 }, new[] { 0, 1, 2 }.Select(rarity => gMissionReg.getAbsReward(1050, rarity)));
 	}
 }
