@@ -24,14 +24,22 @@ public static partial class Scenes
 			Resources.Register("Music/" + track, music.gameObject);
 		}
 
-		PauseMenuController pause = Script<PauseMenuController>("PauseEndless");
-		pause.Captions = new[] { Texture("CaptionPause", pause.transform), Texture("CaptionFail", pause.transform) };
-		Prefab("UI/Pause/PauseEndless", pause);
+		PauseMenu("PauseEndless", PauseMenuController.MenuTypes.EndlessPause);
+		PauseMenu("PauseMission", PauseMenuController.MenuTypes.MissionPause);
+		PauseMenu("PauseMissionFail", PauseMenuController.MenuTypes.MissionFail);
 
 		tiles = new[] { StraightTile("road_straight", true), StraightTile("road_straight_h", false), Intersection() };
 		traffic = new[] { new WorldTrafficControl.CarParam { Name = "sedan", Prefabs = new[] { Civilian() }, chance = new Vector2(0, 850) },
 			new WorldTrafficControl.CarParam { Name = "police", Prefabs = new[] { Police() }, chance = new Vector2(850, 1000) } };
 		parked = new[] { Parked() };
+	}
+
+	static void PauseMenu(string name, PauseMenuController.MenuTypes type)
+	{
+		PauseMenuController pause = Script<PauseMenuController>(name);
+		pause.Type = type;
+		pause.Captions = new[] { Texture("CaptionPause", pause.transform), Texture("CaptionFail", pause.transform) };
+		Prefab("UI/Pause/" + name, pause);
 	}
 
 	// a car as the game spawns it: the root tagged Player, its body "Car" with the plug-in's parts

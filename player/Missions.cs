@@ -32,6 +32,12 @@ public static partial class Scenes
 		Sized(dialog.Frame, new Rect(-300, -150, 600, 300));
 		Resources.Register("UI/MissionBrowser/MissionDialog", dialog.gameObject);
 
+		MissionQuitDialog quit = Script<MissionQuitDialog>("MissionQuitDialog");
+		quit.transform.position = new Vector3(0.5f, 0.5f, 0);
+		Fill(quit);
+		Sized(quit.Frame, new Rect(-300, -150, 600, 300));
+		Resources.Register("UI/Dialogs/MissionQuitDialog", quit.gameObject);
+
 		smallField = TaskField(TaskDescriptionField.FieldTypes.Small, 50);
 		extendedField = TaskField(TaskDescriptionField.FieldTypes.Extended, 70);
 		foreach (string marker in new[] { "icon_taxi", "icon_pizza", "icon_express", "icon_chauffeur", "icon_heavy", "icon_repair", "icon_checkpoint", "icon_timer",
@@ -62,6 +68,17 @@ public static partial class Scenes
 	// ---- scenes ----
 
 	static void MissionBrowser() { Fill(Script<MissionBrowser>("MissionBrowser")); }
+
+	static void MissionCount()
+	{
+		CountMissionController count = Script<CountMissionController>("CountMissions");
+		Fill(count);
+		count.PosTexts = new System.Collections.Generic.List<GUIText> { count.digReward, count.digOptionals, count.digCarBonus, count.digSkills, count.digEarnings };
+		count.PosFields = count.PosTexts.Select(t => Art("PosField", 400, 50)).ToList();
+		count.TagEffect.gameObject.AddComponent<Animation>().clip = new AnimationClip { name = "tag" };
+		Slide(count.ButtonMenu, false);
+		Slide(count.ButtonBrowser, false);
+	}
 
 	// the optionals that a mission's rewards pay for, in the order of its rewards
 	static readonly Optionals.OptionalTypes[] optionalKinds = { Optionals.OptionalTypes.Timer, Optionals.OptionalTypes.LifeLimit,

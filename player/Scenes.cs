@@ -156,6 +156,9 @@ public static partial class Scenes
 			case "Menu_Missions":
 				MissionBrowser();
 				break;
+			case "Menu_Count_Missions":
+				MissionCount();
+				break;
 			case "Menu_Skills":
 				Fill(Script<UiClickManager>("SkillMenu").gameObject.AddComponent<SkillMenuController>());
 				break;

@@ -540,7 +540,7 @@ private UiClickManager cm;
 	private int precalculateSkills()
 	{
 		float earnings = cachedRewards + cachedOptionals + cachedCarBonus;
-		float typeSkillPts = gSkillReg.Skills[SkillNames.OwnersBenefit].Factor * gPlayer.Current.SkillLevel(SkillNames.OwnersBenefit) / 100f;
+		float typeSkillPts = gSkillReg.Skills[SkillNames.OwnersBenefit].Factor * gSkillReg.GetPassiveSkillLevel(SkillNames.OwnersBenefit) / 100f;
 		float relSkillPts = 0;
 		
 		try

@@ -4,68 +4,14 @@ using Xunit;
 
 public class MissionJobs
 {
-	const int Taxi = 0, Pizza = 8, Heavy = 20;
-
-	// a player sitting in a car of their own, with the day's slots as saved (none: a new day)
-	static void Start(CarName car, params int[][] slots)
-	{
-		Game.Start();
-		gPlayer.setCarOwned(car);
-		gPlayer.SetCarSeat(car);
-		for (int i = 0; i < slots.Length; i++) gMissionReg.SaveMissionAtSlot(i, slots[i][0], (CarCategory)slots[i][1], (CarName)slots[i][2], slots[i][3]);
-		if (slots.Length > 0) gMissionReg.SetGenerateStamp();
-		Player.Click("Agree");
-		Player.Wait(8);
-		Player.Click("ButtonStart");
-		Player.Click("ButtonMissions");
-		Player.Wait(6);
-		Assert.Equal("Menu_Missions", Application.loadedLevelName);
-	}
-
-	// six slots: the first as given, the rest common taxi rides
-	static int[][] Slots(int mission, CarCategory category, CarName bonus, int rarity = 0)
-	{
-		return new[] { new[] { mission, (int)category, (int)bonus, rarity } }.Concat(Enumerable.Repeat(new[] { Taxi, 0, (int)CarName.GMK2, 0 }, 5)).ToArray();
-	}
-
-	// the dialog of the nth slot on the screen, once it has blended in
-	static void OpenDialog(int nth)
-	{
-		Player.Click("ClickArea", nth);
-		Player.Wait(1.2f);
-	}
-
-	static void CancelDialog()
-	{
-		Player.Click("Cancel");
-		Player.Wait(0.5f);
-		Assert.Null(Object.FindObjectOfType<MissionBrowserDialog>());
-	}
-
-	static GamePlayHandler Play(int slot)
-	{
-		OpenDialog(slot + 1);
-		Player.Click("Play");
-		Player.Wait(6);
-		return City.StopTraffic(Game.Find<GamePlayHandler>("Supervisor"));
-	}
-
-	// drives up the road and brakes to a standstill at that point
-	static void StopAt(GamePlayHandler gp, float z)
-	{
-		Input.SetAxis("Vertical", 1);
-		while (gp.pTrans.position.z < z - gp.pGet.kmh / 3.6f * 0.2f - gp.pGet.kmh * gp.pGet.kmh / 12.96f / 18) Player.Wait(0.02f);
-		Input.SetAxis("Vertical", -1);
-		while (gp.pGet.kmh > 1) Player.Wait(0.02f);
-		Input.SetAxis("Vertical", 0);
-	}
+	const int Taxi = Missions.Taxi, Pizza = Missions.Pizza, Heavy = Missions.Heavy;
 
 	static string Shown(string name) { return string.Join(" | ", Engine.FindAll<GUIText>().Where(t => t.name == name).Select(t => t.text)); }
 
 	[Fact]
 	public void ANewDayGeneratesTheSlotsFromTheOwnedCategoriesAndKeepsThem()
 	{
-		Start(CarName.Civic86);
+		Missions.Start(CarName.Civic86);
 		Assert.Equal(6, Object.FindObjectOfType<MissionBrowser>().Fields.Count);
 		Assert.False(gMissionReg.ShouldReGenerate());
 		int[] missions = Enumerable.Range(0, 6).Select(gMissionReg.ReadSlotIndex).ToArray();
@@ -87,21 +33,21 @@ public class MissionJobs
 	[Fact]
 	public void TheDialogOffersPlayInTheRightCategoryAndTheGarageElse()
 	{
-		int[][] slots = Slots(Taxi, CarCategory.Common, CarName.Civic86);
+		int[][] slots = Missions.Slots(Taxi, CarCategory.Common, CarName.Civic86);
 		slots[1] = new[] { Heavy, (int)CarCategory.Cargo, (int)CarName.Vandura, 0 };
-		Start(CarName.Civic86, slots);
-		OpenDialog(1);
+		Missions.Start(CarName.Civic86, slots);
+		Missions.OpenDialog(1);
 		Assert.Equal("KIWI '87", Shown("hintCaption"));
 		Assert.Equal("Do you want to start the mission?", Shown("Caption"));
 		Assert.Contains("texture HintCar\n", Player.Screen());
-		CancelDialog();
+		Missions.CancelDialog();
 
-		OpenDialog(3);
+		Missions.OpenDialog(3);
 		Assert.Equal("TENNIS MARK 2", Shown("hintCaption"));
 		Assert.Contains("texture HintCarBonus\n", Player.Screen());
-		CancelDialog();
+		Missions.CancelDialog();
 
-		OpenDialog(2);
+		Missions.OpenDialog(2);
 		Assert.Equal("You can not start this mission.", Shown("Caption"));
 		Assert.Equal("CARGO", Shown("hintCaption"));
 		Assert.DoesNotContain("texture Play", Player.Screen());
@@ -112,8 +58,8 @@ public class MissionJobs
 	[Fact]
 	public void PlayLoadsTheMissionWithItsRewardsCached()
 	{
-		Start(CarName.Civic86, Slots(Taxi, CarCategory.Common, CarName.Civic86, 1));
-		Play(0);
+		Missions.Start(CarName.Civic86, Missions.Slots(Taxi, CarCategory.Common, CarName.Civic86, 1));
+		Missions.Play(0);
 		Assert.Equal("CC_W02_taxi_01", Application.loadedLevelName);
 		Assert.Equal(0, gSys.Cached.Slot);
 		Assert.Equal(1575, gSys.Cached.MainReward);
@@ -128,14 +74,14 @@ public class MissionJobs
 	[Fact]
 	public void ATaxiRideParkedAtItsZonesSucceedsIntoTheCount()
 	{
-		Start(CarName.Civic86, Slots(Taxi, CarCategory.Common, CarName.Civic86));
-		GamePlayHandler gp = Play(0);
+		Missions.Start(CarName.Civic86, Missions.Slots(Taxi, CarCategory.Common, CarName.Civic86));
+		GamePlayHandler gp = Missions.Play(0);
 		Objective ride = Object.FindObjectOfType<Objective>();
-		StopAt(gp, ride.Zones[0].transform.position.z);
+		Missions.StopAt(gp, ride.Zones[0].transform.position.z);
 		Assert.True(ride.Zones[0].Inside);
 		Player.Wait(3.5f);
 		Assert.Equal(1, ride.index);
-		StopAt(gp, ride.Zones[1].transform.position.z);
+		Missions.StopAt(gp, ride.Zones[1].transform.position.z);
 		Player.Wait(3.5f);
 		Assert.True(ride.isDone && gp.TrySucceed);
 		Assert.Equal(new[] { true, true, true, false, false }, gSys.Cached.OptionalsDone); // three optionals for the five reward places
@@ -148,8 +94,8 @@ public class MissionJobs
 	[Fact]
 	public void BreakingTheSpeedLimitFailsTheFreight()
 	{
-		Start(CarName.Durango98, Slots(Heavy, CarCategory.Wide, CarName.Durango98));
-		GamePlayHandler gp = Play(0);
+		Missions.Start(CarName.Durango98, Missions.Slots(Heavy, CarCategory.Wide, CarName.Durango98));
+		GamePlayHandler gp = Missions.Play(0);
 		Input.SetAxis("Vertical", 1);
 		try { Player.Wait(12); } finally { Input.SetAxis("Vertical", 0); }
 		Assert.True(Object.FindObjectOfType<Objective>().hasFailed);
@@ -163,8 +109,8 @@ public class MissionJobs
 	[Fact]
 	public void TheDeliveryClockRunsOutAndTheOptionalsSettleAsFailed()
 	{
-		Start(CarName.Civic86, Slots(Pizza, CarCategory.Common, CarName.Civic86));
-		GamePlayHandler gp = Play(0);
+		Missions.Start(CarName.Civic86, Missions.Slots(Pizza, CarCategory.Common, CarName.Civic86));
+		GamePlayHandler gp = Missions.Play(0);
 		Objective delivery = Object.FindObjectOfType<Objective>();
 		Assert.Equal(Objective.ConditionTypes.ChainTime, delivery.Condition);
 		Player.Wait(20);
