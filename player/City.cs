@@ -68,11 +68,23 @@ public static partial class Scenes
 		CarBehavior behavior = car.AddComponent<CarBehavior>();
 		behavior.MyCarName = name;
 		behavior.forcePoints = wheels.Select(w => w.transform).ToArray();
+		behavior.lightFx.headlights = Object("headlights", car.transform);
+		behavior.lightFx.headlightGlow = new[] { -0.7f, 0.7f }.Select(x => Flare(behavior.lightFx.headlights.transform.parent, new Vector3(x, 0.7f, 2.15f))).ToArray();
 		Fill(behavior);
 		CarSoundController sound = car.AddComponent<CarSoundController>();
 		Fill(sound);
 		sound.allSources = car.GetComponentsInChildren<AudioSource>();
 		return root;
+	}
+
+	// a headlight's flare, seen from ahead and fading as it turns away from the camera
+	static wsCarGlow Flare(Transform car, Vector3 position)
+	{
+		wsCarGlow flare = Point("flare", car, position).gameObject.AddComponent<wsCarGlow>();
+		flare.gameObject.AddComponent<MeshRenderer>();
+		flare.AutoDisabling.DisableType = wsCarGlow.AutoDisablingParam.Type.Fade;
+		flare.Intensity.changeType = wsCarGlow.IntensityParam.Type.Fade;
+		return flare;
 	}
 
 	static BoxCollider Box(string name, Transform parent, Vector3 center, Vector3 size, string tag = "Untagged")
@@ -169,6 +181,9 @@ public static partial class Scenes
 		underpass.isTrigger = true;
 		underpass.gameObject.layer = 2; // Ignore Raycast: no car's scan sees it
 		underpass.gameObject.AddComponent<ReverbArea>().fac = 0.7f;
+		Point("lamp", road, new Vector3(6, 6, -20)).gameObject.AddComponent<MeshRenderer>().gameObject.AddComponent<wsSceneGlow>().DisableType = wsSceneGlow.DisableTypeCollection.Fade;
+		Point("glowpoint", road, new Vector3(-6, 4, 10)).gameObject.AddComponent<MeshRenderer>().gameObject.AddComponent<GlowPointAnimator>();
+		Point("billboard", road, new Vector3(-8.4f, 5, 0)).gameObject.AddComponent<AnimateUvOffset>();
 		return tile.gameObject;
 	}
 

@@ -20,6 +20,7 @@ public static class Program
 			{
 				case "click": Click(arg); break;
 				case "key": Player.Key(arg); break;
+				case "add": Scenes.Add(arg); break;
 				case "drag": string[] d = arg.Split(' '); Player.Drag(Number(d[0]), Number(d[1])); break;
 				case "axis": string[] a = arg.Split(' '); Input.SetAxis(a[0], Number(a[1])); break;
 				case "wait": Player.Wait(Number(arg)); break;

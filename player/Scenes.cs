@@ -3,6 +3,7 @@
 // left empty (named after the field), GUI elements each on their own spot of the screen.
 // Scene and prefab files are not written; art is not made.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -59,6 +60,7 @@ public static partial class Scenes
 
 			CityPrefabs();
 			MissionPrefabs();
+			Resources.Register("UI/Fonts/DebugFont", Resources.Blank("DebugFont", typeof(Font)));
 
 			foreach (CarClass car in gCarReg.CarsByName.Values)
 			{
@@ -187,6 +189,32 @@ public static partial class Scenes
 		element.enabled = false;
 	}
 
+	/// <summary>The editor's part: the game's component of that name on a new object in the loaded scene, filled
+	/// as the prefabs are; an empty array of a component type gets the scene's objects of that type.</summary>
+	public static Component Add(string name)
+	{
+		Type type = typeof(MainMenu).Assembly.GetType(name);
+		if (type == null || !typeof(Component).IsAssignableFrom(type)) { Console.WriteLine("no component named '" + name + "'"); return null; }
+		Engine.BuildingAssets = true;
+		Component made;
+		try
+		{
+			made = Script<Component>(name, type);
+			Fill(made);
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				Type element = f.FieldType.GetElementType();
+				if (element == null || !typeof(Component).IsAssignableFrom(element) || ((Array)f.GetValue(made)).Length > 0) continue;
+				IList found = (IList)typeof(Engine).GetMethod("FindAll").MakeGenericMethod(element).Invoke(null, null);
+				Array all = Array.CreateInstance(element, found.Count);
+				found.CopyTo(all, 0);
+				f.SetValue(made, all);
+			}
+		}
+		finally { Engine.BuildingAssets = false; }
+		return ((GameObject)UnityEngine.Object.Instantiate(made.gameObject)).GetComponent(type);
+	}
+
 	// slides in from the left of the screen: at once if shown, else when the game says
 	static UiShwubble Slide(Behaviour element, bool shown)
 	{
@@ -235,6 +263,7 @@ public static partial class Scenes
 	}
 
 	static T Script<T>(string name) where T : Component { return Object(name).AddComponent<T>(); }
+	static T Script<T>(string name, Type type) where T : Component { return (T)Object(name).AddComponent(type); }
 
 	static Vector3 NextSpot()
 	{

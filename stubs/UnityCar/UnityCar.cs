@@ -80,7 +80,7 @@ public class Drivetrain : MonoBehaviour
 
 		float ratio = gearRatios[Mathf.Clamp(gear, 0, gearRatios.Length - 1)] * finalDriveRatio;
 		throttle = gear == 0 ? control.brake : control.throttle * (1 - control.clutchInput);
-		float brake = gear == 0 ? 0 : control.brake;
+		float brake = gear == 0 ? (control.accelKey ? 1 : 0) : control.brake; // the pedal against the way it rolls brakes
 		rpm = Mathf.Clamp(Mathf.Abs(velo) / (2 * (float)System.Math.PI * wheelRadius) * 60f * Mathf.Abs(ratio), minRPM, maxRPM);
 		torque = throttle * maxTorque * (rpm < maxRPM ? 1f : 0f);
 

@@ -334,7 +334,9 @@ namespace UnityEngine
 				pendingSceneOperation.progressValue = Mathf.Min(0.9f, pendingSceneOperation.progressValue + 0.3f);
 
 			List<MonoBehaviour> behaviours = FindAll<MonoBehaviour>();
-			foreach (MonoBehaviour b in behaviours) if (!b.started && b && b.enabled) { b.started = true; Send(b, "Start"); }
+			// Unity leaves the order open; here the parts of a tree start before the objects that hold them
+			foreach (MonoBehaviour b in behaviours.Where(b => !b.started).OrderByDescending(b => Depth(b.transform)).ToList())
+				if (!b.started && b && b.enabled) { b.started = true; Send(b, "Start"); }
 			behaviours = behaviours.Where(b => b.started).ToList();
 			if (Time.timeScale > 0)
 			{
@@ -366,6 +368,8 @@ namespace UnityEngine
 				SwitchScene(name);
 			}
 		}
+
+		static int Depth(Transform t) { int depth = 0; for (; t.parent != null; t = t.parent) depth++; return depth; }
 
 		static void Each(List<MonoBehaviour> behaviours, string message)
 		{

@@ -1,0 +1,99 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class EffectAndToolJobs
+{
+	[Fact]
+	public void AHeadlightFlareFadesWhenTurnedAwayFromTheCamera()
+	{
+		GamePlayHandler gp = City.WithoutTraffic();
+		wsCarGlow flare = gp.pGet.lightFx.headlightGlow[0];
+		Input.SetAxis("Vertical", -1); // reversing: the camera frames the car from ahead
+		try { Player.Wait(4); } finally { Input.SetAxis("Vertical", 0); }
+		Assert.True(flare.Intensity.current > 0.8f);
+		Assert.True(flare.renderer.enabled);
+		Input.SetAxis("Vertical", 1);
+		try { Player.Wait(4); } finally { Input.SetAxis("Vertical", 0); }
+		Assert.True(flare.Intensity.current < 0.1f); // fading out: the camera is behind it now
+	}
+
+	[Fact]
+	public void TheDeveloperMissionMenuLoadsAMissionIntoSlotZero()
+	{
+		Game.ToMainMenu();
+		Scenes.Add("AdvMissionMenu");
+		Player.Wait(0.1f);
+		Assert.Contains("button cc03_score_006\n", Player.Screen());
+		Assert.Contains("cc02_pizza_001", Game.Logged(() => Player.Click("cc02_pizza_001")));
+		Assert.Equal("CC_W02_pizza_01", gSys.LoadInfo.Scene);
+		Assert.Equal(8, gMissionReg.ReadSlotIndex(0));
+		Assert.Equal(CarCategory.Common, gMissionReg.ReadSlotCategory(0));
+		Assert.Equal(1500, gSys.Cached.MainReward);
+		Assert.Equal(SkillNames.mPizza, gSys.Cached.RelatedSkill);
+		Player.Wait(6);
+		Assert.Equal("CC_W02_pizza_01", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheOlderMissionDriverSettlesTheOptionalsAtTheLastObjective()
+	{
+		Missions.Start(CarName.Civic86, Missions.Slots(Missions.Taxi, CarCategory.Common, CarName.Civic86));
+		GamePlayHandler gp = Missions.Play(0);
+		MissionTree tree = (MissionTree)Scenes.Add("MissionTree");
+		Objective ride = tree.Objectives.Single();
+		Assert.Equal(3, tree.Optional.Length);
+		Missions.StopAt(gp, ride.Zones[0].transform.position.z);
+		Player.Wait(3.5f);
+		Missions.StopAt(gp, ride.Zones[1].transform.position.z);
+		string log = Game.Logged(() => Player.Wait(3.5f));
+		Assert.True(tree.hasFinished);
+		Assert.All(tree.Optional, o => Assert.True(o.Stop));
+		Assert.Contains("[Optionals]: <Timer> has been successful.", log);
+		Assert.Equal(new[] { true, true, true, false, false }, gSys.Cached.OptionalsDone);
+	}
+
+	// built as a prefab is, so that its sizes are there when it wakes
+	static T Built<T>(System.Action<GameObject> set) where T : Component
+	{
+		Engine.BuildingAssets = true;
+		GameObject prefab = new GameObject(typeof(T).Name);
+		try { set(prefab); } finally { Engine.BuildingAssets = false; }
+		return ((GameObject)Object.Instantiate(prefab)).GetComponent<T>();
+	}
+
+	[Fact]
+	public void ALineInfosBarFillsByItsShareAboveTheThreshold()
+	{
+		Engine.Reset();
+		UiLineInfo line = Built<UiLineInfo>(go =>
+		{
+			UiLineInfo info = go.AddComponent<UiLineInfo>();
+			go.GetComponent<UiTextureBuilder>().width = 200;
+			go.GetComponent<UiTextureBuilder>().height = 40;
+			info.BarEffect = new GameObject("bar").AddComponent<UiTextureBuilder>();
+			info.BarEffect.transform.parent = go.transform;
+		});
+		Engine.Frame();
+		line.setBarPercentage(0.5f, 0.1f);
+		Assert.Equal(100, line.BarEffect.my.pixelInset.width, 3);
+		line.setBarPercentage(0.05f, 0.1f);
+		Assert.Equal(0, line.BarEffect.my.pixelInset.width);
+		line.setText("LV. 3");
+		Assert.Equal("LV. 3", line.gameObject.GetComponentInChildren<GUIText>().text);
+	}
+
+	[Fact]
+	public void AnUvOffsetRunsItsWayAndStartsAgain()
+	{
+		Engine.Reset();
+		AnimateUvOffset forward = new GameObject("forward").AddComponent<AnimateUvOffset>();
+		AnimateUvOffset upBack = Built<AnimateUvOffset>(go => { AnimateUvOffset uv = go.AddComponent<AnimateUvOffset>(); uv.Forward = uv.Horizontal = false; uv.Speed = 2; });
+		Engine.Run(0.4f);
+		Assert.Equal(0.4f, forward.renderer.material.mainTextureOffset.x, 1);
+		Assert.Equal(-0.8f, upBack.renderer.material.mainTextureOffset.y, 1);
+		Assert.Equal(0, upBack.renderer.material.mainTextureOffset.x);
+		Engine.Run(0.8f);
+		Assert.Equal(0.2f, forward.renderer.material.mainTextureOffset.x, 1);
+	}
+}
