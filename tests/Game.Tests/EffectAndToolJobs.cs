@@ -38,8 +38,7 @@ public class EffectAndToolJobs
 	[Fact]
 	public void TheOlderMissionDriverSettlesTheOptionalsAtTheLastObjective()
 	{
-		Missions.Start(CarName.Civic86, Missions.Slots(Missions.Taxi, CarCategory.Common, CarName.Civic86));
-		GamePlayHandler gp = Missions.Play(0);
+		GamePlayHandler gp = Missions.PlayFirst(Missions.Taxi, CarCategory.Common, CarName.Civic86);
 		MissionTree tree = (MissionTree)Scenes.Add("MissionTree");
 		Objective ride = tree.Objectives.Single();
 		Assert.Equal(3, tree.Optional.Length);

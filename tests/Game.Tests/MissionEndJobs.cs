@@ -6,8 +6,7 @@ public class MissionEndJobs
 {
 	static GamePlayHandler Taxi()
 	{
-		Missions.Start(CarName.Civic86, Missions.Slots(Missions.Taxi, CarCategory.Common, CarName.Civic86));
-		return Missions.Play(0);
+		return Missions.PlayFirst(Missions.Taxi, CarCategory.Common, CarName.Civic86);
 	}
 
 	static void Pause()
@@ -43,8 +42,7 @@ public class MissionEndJobs
 	[Fact]
 	public void AFailedMissionOffersRestartAndExitWithoutResume()
 	{
-		Missions.Start(CarName.Durango98, Missions.Slots(Missions.Heavy, CarCategory.Wide, CarName.Durango98));
-		GamePlayHandler gp = Missions.Play(0);
+		GamePlayHandler gp = Missions.PlayFirst(Missions.Heavy, CarCategory.Wide, CarName.Durango98);
 		Input.SetAxis("Vertical", 1);
 		try { Player.Wait(12); } finally { Input.SetAxis("Vertical", 0); }
 		Player.Wait(5);

@@ -74,8 +74,7 @@ public class MissionJobs
 	[Fact]
 	public void ATaxiRideParkedAtItsZonesSucceedsIntoTheCount()
 	{
-		Missions.Start(CarName.Civic86, Missions.Slots(Taxi, CarCategory.Common, CarName.Civic86));
-		GamePlayHandler gp = Missions.Play(0);
+		GamePlayHandler gp = Missions.PlayFirst(Taxi, CarCategory.Common, CarName.Civic86);
 		Objective ride = Object.FindObjectOfType<Objective>();
 		Missions.StopAt(gp, ride.Zones[0].transform.position.z);
 		Assert.True(ride.Zones[0].Inside);
@@ -94,8 +93,7 @@ public class MissionJobs
 	[Fact]
 	public void BreakingTheSpeedLimitFailsTheFreight()
 	{
-		Missions.Start(CarName.Durango98, Missions.Slots(Heavy, CarCategory.Wide, CarName.Durango98));
-		GamePlayHandler gp = Missions.Play(0);
+		GamePlayHandler gp = Missions.PlayFirst(Heavy, CarCategory.Wide, CarName.Durango98);
 		Input.SetAxis("Vertical", 1);
 		try { Player.Wait(12); } finally { Input.SetAxis("Vertical", 0); }
 		Assert.True(Object.FindObjectOfType<Objective>().hasFailed);
@@ -109,8 +107,7 @@ public class MissionJobs
 	[Fact]
 	public void TheDeliveryClockRunsOutAndTheOptionalsSettleAsFailed()
 	{
-		Missions.Start(CarName.Civic86, Missions.Slots(Pizza, CarCategory.Common, CarName.Civic86));
-		GamePlayHandler gp = Missions.Play(0);
+		GamePlayHandler gp = Missions.PlayFirst(Pizza, CarCategory.Common, CarName.Civic86);
 		Objective delivery = Object.FindObjectOfType<Objective>();
 		Assert.Equal(Objective.ConditionTypes.ChainTime, delivery.Condition);
 		Player.Wait(20);

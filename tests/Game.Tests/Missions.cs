@@ -43,6 +43,13 @@ static class Missions
 		Assert.Null(Object.FindObjectOfType<MissionBrowserDialog>());
 	}
 
+	// the mission in the first slot, played in that category's car, with its bonus
+	public static GamePlayHandler PlayFirst(int mission, CarCategory category, CarName car)
+	{
+		Start(car, Slots(mission, category, car));
+		return Play(0);
+	}
+
 	public static GamePlayHandler Play(int slot)
 	{
 		OpenDialog(slot + 1);
