@@ -14,7 +14,8 @@ public class CarDynamics : MonoBehaviour
 public class CarController : MonoBehaviour
 {
 	public float throttle, brake, steering, steerInput, clutchInput, handbrakeInput;
-	public float throttleTime = 0.5f, brakesTime = 0.5f, steerTime = 0.3f;
+	public float brakesTime = 0.5f, steerTime = 0.3f;
+	const float throttleTime = 0.5f;
 	public bool accelKey, brakeKey;
 
 	// -1..1 forward/back and -1..1 left/right as the player gives them
