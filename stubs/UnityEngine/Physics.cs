@@ -226,13 +226,15 @@ namespace UnityEngine
 					contacts[(a, b)] = Contact(a, b, relative);
 					Collide(a, b, wasTouching ? "OnCollisionStay" : "OnCollisionEnter");
 				}
-			foreach ((BoxCollider, BoxCollider) pair in touching)
-				if (!now.Contains(pair) && pair.Item1 && pair.Item2)
+			foreach ((BoxCollider, BoxCollider) pair in touching.Where(p => !now.Contains(p)))
+			{
+				if (pair.Item1 && pair.Item2)
 				{
 					if (pair.Item1.isTrigger || pair.Item2.isTrigger) Notify(pair.Item1, pair.Item2, "OnTriggerExit");
 					else Collide(pair.Item1, pair.Item2, "OnCollisionExit");
 				}
-			foreach ((BoxCollider, BoxCollider) pair in touching.Where(p => !now.Contains(p))) contacts.Remove(pair);
+				contacts.Remove(pair);
+			}
 			touching.Clear();
 			touching.UnionWith(now);
 		}
