@@ -58,7 +58,7 @@ public static partial class Scenes
 		car.AddComponent<MobileCarController>().enabled = false; // the touch controller, off while the axes drive
 		car.AddComponent<Drivetrain>();
 		Wheel[] wheels = new[] { "WheelFL", "WheelFR", "WheelRL", "WheelRR" }.Select((w, i) => Object(w, car.transform).AddComponent<Wheel>()).ToArray();
-		for (int i = 0; i < 4; i++) wheels[i].transform.localPosition = new Vector3(i % 2 == 0 ? -0.8f : 0.8f, 0.34f, i < 2 ? 1.3f : -1.3f);
+		for (int i = 0; i < 4; i++) wheels[i].transform.localPosition = WheelAt(i, 0.34f);
 		Axles axles = car.AddComponent<Axles>();
 		axles.frontAxle = new Axle { leftWheel = wheels[0], rightWheel = wheels[1] };
 		axles.rearAxle = new Axle { leftWheel = wheels[2], rightWheel = wheels[3] };
@@ -240,6 +240,9 @@ public static partial class Scenes
 		return light;
 	}
 
+	// a car's wheel by its number (front left, front right, rear left, rear right) at a height
+	static Vector3 WheelAt(int i, float height) { return new Vector3(i % 2 == 0 ? -0.8f : 0.8f, height, i < 2 ? 1.3f : -1.3f); }
+
 	// ---- NPC cars ----
 
 	// a car body of the city: a Rigidbody on four wheel colliders, its box on the child "body", the front rays
@@ -251,7 +254,7 @@ public static partial class Scenes
 		NpcWheel[] wheels = new[] { "wheelFL", "wheelFR", "wheelRL", "wheelRR" }.Select(w => Object(w, engine.transform).AddComponent<NpcWheel>()).ToArray();
 		for (int i = 0; i < 4; i++)
 		{
-			wheels[i].transform.localPosition = new Vector3(i % 2 == 0 ? -0.8f : 0.8f, 0.5f, i < 2 ? 1.3f : -1.3f);
+			wheels[i].transform.localPosition = WheelAt(i, 0.5f);
 			wheels[i].GetComponent<WheelCollider>().radius = 0.35f;
 			wheels[i].Model = Object("model", wheels[i].transform).transform;
 		}
