@@ -237,7 +237,7 @@ public class MissionBrowser : MonoBehaviour
 
 	void buildSingleMission( int atSlot )
 	{
-		bool doCapableCheck					= requiresCapableCheck && atSlot <= 3;
+		bool doCapableCheck					= requiresCapableCheck && atSlot <= 3 && capableMissions.Count > 0;
 		CarCategory category				= CarCategory.Common;
 		CarName bonus						= CarName.None;
 		int rarity							= 0;

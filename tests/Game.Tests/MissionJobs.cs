@@ -117,4 +117,45 @@ public class MissionJobs
 		Assert.True(delivery.hasFailed && gp.TryFailed);
 		Assert.All(Object.FindObjectOfType<MissionHandler>().Mission.Optional, o => Assert.True(o.Freezed));
 	}
+
+	[Fact]
+	public void AnotherCarPassingThroughTheZoneLeavesThePlayersStopCounting()
+	{
+		GamePlayHandler gp = Missions.PlayFirst(Taxi, CarCategory.Common, CarName.Civic86);
+		Objective ride = Object.FindObjectOfType<Objective>();
+		Missions.StopAt(gp, ride.Zones[0].transform.position.z);
+		Object.Instantiate(gp.GetComponent<WorldTrafficControl>().availableCars[0].Prefabs[0], gp.pTrans.position + new Vector3(0, 0.5f, 7), Quaternion.identity);
+		Player.Wait(4);
+		Assert.True(ride.Zones[0].Inside);
+		Assert.Contains("1/2", Shown("Value"));
+	}
+
+	[Fact]
+	public void WithNoCarOwnedTheBrowserBuildsEverySlotAndTheSeatsCategoryPlays()
+	{
+		Game.ToMainMenu();
+		int slot;
+		do
+		{
+			Player.Click("ButtonStart");
+			Player.Click("ButtonMissions");
+			Player.Wait(6);
+			Assert.Equal(6, Object.FindObjectOfType<MissionBrowser>().Fields.Count);
+			slot = System.Array.FindIndex(new[] { 0, 1, 2, 3 }, i => gMissionReg.ReadSlotCategory(i) == gPlayer.Current.Category);
+			if (slot < 0) // none to play: back, and again on a new day
+			{
+				PlayerPrefs.SetString(gEncrypt.ToDB("RSjQYwbd"), gEncrypt.ToDB(System.DateTime.Today.AddDays(-1).ToFileTime().ToString()));
+				Player.Key("Escape");
+				Player.Wait(8);
+			}
+		} while (slot < 0);
+		Assert.Equal(6, Engine.FindAll<GUIText>().Count(t => t.name == "Description" && t.text.Length > 0));
+		for (int nth = 1; nth <= 4; nth++)
+		{
+			Missions.OpenDialog(nth);
+			Missions.CancelDialog();
+		}
+		Missions.Play(slot);
+		Assert.Equal(gMissionReg.Missions[gMissionReg.ReadSlotIndex(slot)].InternalSceneName, Application.loadedLevelName);
+	}
 }

@@ -34,11 +34,11 @@ public class PlayerTriggerCheck : MonoBehaviour
 
 	void OnTriggerEnter (Collider col)
 	{
-		Inside = col.gameObject.tag == "PlayerCollider";
+		Inside |= col.gameObject.tag == "PlayerCollider";
 	}
 	void OnTriggerExit (Collider col)
 	{
-		Inside = false;
+		Inside &= col.gameObject.tag != "PlayerCollider";
 	}
 
     public void ShootFinishHint()
