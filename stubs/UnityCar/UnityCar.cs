@@ -2,7 +2,8 @@
 // game's calls only. The controller turns input into throttle, brake and steering, each moving there
 // over its time, so what the game writes into them holds; the drivetrain turns throttle into torque,
 // rpm and speed through its gears and gives the car's body that speed along its forward, turning it
-// by its steering, the less the faster; the wheels report ground contact and their speed.
+// by its steering, the less the faster; the wheels report ground contact, their speed and the slip
+// that the brake gives them.
 using UnityEngine;
 
 public class CarDynamics : MonoBehaviour
@@ -124,7 +125,9 @@ public class Wheel : MonoBehaviour
 		onGroundDown = Physics.Raycast(transform.position, -transform.up, radius + suspensionTravel);
 		Transform t = transform;
 		while (t != null && !t.GetComponent<Drivetrain>()) t = t.parent;
-		wheelTireVelo = t != null ? t.GetComponent<Drivetrain>().velo : 0;
-		slipVelo = 0;
+		Drivetrain drivetrain = t != null ? t.GetComponent<Drivetrain>() : null;
+		wheelTireVelo = drivetrain ? drivetrain.velo : 0;
+		// what the brake takes from the tyre's speed slips on the road (in reverse the pedal is the throttle)
+		slipVelo = drivetrain && drivetrain.gear != 0 ? Mathf.Abs(wheelTireVelo) * drivetrain.GetComponent<CarController>().brake : 0;
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.PlayerPrefs: a real key-value store with Unity's defaults.
 // Host members (not Unity's): FilePath, where the store is kept on disk (null: memory only).
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -21,10 +20,8 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return store.ContainsKey(key); }
 		public static int GetInt(string key) { return Get(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-		public static float GetFloat(string key) { return Get(key, 0f); }
 		public static string GetString(string key) { return Get(key, ""); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static void DeleteAll() { store.Clear(); Save(); }
 
@@ -42,9 +39,8 @@ namespace UnityEngine
 			StringBuilder text = new StringBuilder();
 			foreach (KeyValuePair<string, object> pair in store)
 			{
-				string kind = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
-				string value = pair.Value is float ? ((float)pair.Value).ToString("R", CultureInfo.InvariantCulture) : pair.Value.ToString();
-				text.Append(kind).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(value)).Append('\n');
+				string kind = pair.Value is int ? "i" : "s";
+				text.Append(kind).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(pair.Value.ToString())).Append('\n');
 			}
 			File.WriteAllText(filePath, text.ToString());
 		}
@@ -56,7 +52,7 @@ namespace UnityEngine
 				string[] part = line.Split('\t');
 				if (part.Length != 3) continue;
 				string value = Unescape(part[2]);
-				store[Unescape(part[1])] = part[0] == "i" ? int.Parse(value) : part[0] == "f" ? (object)float.Parse(value, CultureInfo.InvariantCulture) : value;
+				store[Unescape(part[1])] = part[0] == "i" ? (object)int.Parse(value) : value;
 			}
 		}
 
