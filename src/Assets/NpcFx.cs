@@ -43,6 +43,8 @@ public class NpcFx : MonoBehaviour
 		
 		if (BlinkMode != lastBlinkMode) {
 			blink = false;
+			StopAllCoroutines();
+			BlinkerLeft.enabled = BlinkerRight.enabled = false;
 			switch (BlinkMode) {
 			case BlinkModes.None:
 				blink = false;

@@ -73,6 +73,7 @@ public class NpcPolice : MonoBehaviour
 			}
 			else if (!policeControl.Violation && Task != TaskCollection.Normal) {
 				Task = TaskCollection.Normal;
+				policeControl.Pursuer--;
 			}
 		}
 		
@@ -126,7 +127,7 @@ public class NpcPolice : MonoBehaviour
 		Vector3 me2player_norm = (Navi.me.position - Navi.player.position).normalized;
 		bool playerLooksAtLeft = Vector3.Dot(me2player_norm, Navi.player.right) > 0;
 		bool playerLooksAtMe = Vector3.Dot(me2player_norm, Navi.player.forward) > 0;
-		bool copLooksAtPlayer = Mathf.DeltaAngle(Navi.me.rotation.eulerAngles.y, Navi.player.rotation.eulerAngles.y) < 89;
+		bool copLooksAtPlayer = Mathf.Abs(Mathf.DeltaAngle(Navi.me.rotation.eulerAngles.y, Navi.player.rotation.eulerAngles.y)) < 89;
 		if (ptmDist > 20) {
 			if (!playerLooksAtMe) {
 				float zamezka = 2.5f - 2 * Mathf.Clamp01(1 - ptmDist / 10);
@@ -152,8 +153,8 @@ public class NpcPolice : MonoBehaviour
 		brakeBySpeed = Mathf.Clamp01((engine.Kmh - wantedSpeed) * 0.05f);
 		
 		float deviation = deviationAngle();
-		if (deviation > engine.maxSteerAngle && engine.Kmh > 15) {
-			brakeByAngle = Mathf.Clamp01(deviation / engine.maxSteerAngle / 10);
+		if (Mathf.Abs(deviation) > engine.maxSteerAngle && engine.Kmh > 15) {
+			brakeByAngle = Mathf.Clamp01(Mathf.Abs(deviation) / engine.maxSteerAngle / 10);
 		} else {
 			brakeByAngle = 0;
 		}
@@ -181,8 +182,8 @@ public class NpcPolice : MonoBehaviour
 	
 	private float overrideSteer()
 	{
-		float right = (1-Mathf.Clamp01(Navi.hitSideRight.distance/3) + (1-Mathf.Clamp01(Navi.hitFrontRight.distance/10)) * 0.5f);
-		float left = (1-Mathf.Clamp01(Navi.hitSideLeft.distance/3) + (1-Mathf.Clamp01(Navi.hitFrontLeft.distance/10)) * 0.5f) * -1;
+		float right = (1-Mathf.Clamp01(Navi.hitSideRight.collider ? Navi.hitSideRight.distance/3 : 1) + (1-Mathf.Clamp01(Navi.hitFrontRight.collider ? Navi.hitFrontRight.distance/10 : 1)) * 0.5f);
+		float left = (1-Mathf.Clamp01(Navi.hitSideLeft.collider ? Navi.hitSideLeft.distance/3 : 1) + (1-Mathf.Clamp01(Navi.hitFrontLeft.collider ? Navi.hitFrontLeft.distance/10 : 1)) * 0.5f) * -1;
 		
 		return (right + left);
 	}
@@ -321,7 +322,8 @@ public class NpcPolice : MonoBehaviour
 		
 		float min = Mathf.Min(fHitMatrix);
 		float max = Mathf.Max(fHitMatrix);
-		return (min > 0 ? min : (max > 0 ? max : 0));
+		float mid = fHitMatrix[0] + fHitMatrix[1] + fHitMatrix[2] - min - max;
+		return (min > 0 ? min : (mid > 0 ? mid : max));
 	}
 	
 	private void raycastAll ()

@@ -173,6 +173,7 @@ namespace UnityEngine
 		internal List<Coroutine> coroutines = new List<Coroutine>();
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
 		public static void print(object message) { Debug.Log(message); }
 
 		internal override void OnCloned() { started = false; coroutines = new List<Coroutine>(); }

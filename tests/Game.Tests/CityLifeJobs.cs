@@ -123,6 +123,42 @@ public class CityLifeJobs
 		Assert.Equal(1, police.Pursuer);
 		Assert.NotEqual(NpcPoliceFx.Mode.Off, cop.GetComponent<NpcPoliceFx>().mode);
 		Assert.True(cop.GetComponent<NpcPoliceFx>().SirenLeft.renderer.enabled);
+
+		police.Violation = false; // cleared while the car pursues: it leaves the count
+		Player.Wait(0.02f);
+		Assert.Equal(NpcPolice.TaskCollection.Normal, cop.Task);
+		Assert.Equal(0, police.Pursuer);
+	}
+
+	[Fact]
+	public void APoliceCarFacingTheStoppedOffenderComesOnSlowly()
+	{
+		GamePlayHandler gp = City.WithoutTraffic();
+		NpcPolice cop = ((GameObject)Object.Instantiate(Traffic(gp).availableCars[1].Prefabs[0], gp.pTrans.position + new Vector3(0, 0.5f, 45), Quaternion.Euler(0, 179, 0))).GetComponent<NpcPolice>();
+		gp.pGet.touchedPoliceCar = true;
+		Player.Wait(5);
+		Assert.Equal(NpcPolice.TaskCollection.Pursue, cop.Task);
+		Assert.InRange(cop.GetComponent<NpcEngine>().Kmh, 5, 12);
+	}
+
+	[Fact]
+	public void ABlinkerSwitchedToTheOtherSideBlinksThatSideAlone()
+	{
+		GamePlayHandler gp = City.WithoutTraffic();
+		NpcFx fx = ((GameObject)Object.Instantiate(Traffic(gp).availableCars[0].Prefabs[0], gp.pTrans.position + new Vector3(0, 0.5f, 30), Quaternion.identity)).GetComponent<NpcFx>();
+		fx.BlinkMode = NpcFx.BlinkModes.Left;
+		Player.Wait(0.3f);
+		Assert.True(fx.BlinkerLeft.enabled);
+		fx.BlinkMode = NpcFx.BlinkModes.Right;
+		bool left = false, right = false;
+		for (int i = 0; i < 20; i++)
+		{
+			Player.Wait(0.1f);
+			left |= fx.BlinkerLeft.enabled;
+			right |= fx.BlinkerRight.enabled;
+		}
+		Assert.False(left);
+		Assert.True(right);
 	}
 
 }
