@@ -4,9 +4,11 @@ using Xunit;
 // The endless run's city, entered as a person does from the main menu.
 static class City
 {
-	public static GamePlayHandler Enter()
+	// the seated car's prefab may be altered first, as another build of it would be
+	public static GamePlayHandler Enter(System.Action<GameObject> alterCar = null)
 	{
 		Game.ToMainMenu();
+		if (alterCar != null) alterCar(Resources.Load<GameObject>("Player/" + gCarReg.CarsByName[gPlayer.Current.Car].loadingName));
 		Player.Click("ButtonStart");
 		Player.Click("ButtonEndless");
 		Player.Wait(4);

@@ -130,6 +130,32 @@ public class EndlessJobs
 	}
 
 	[Fact]
+	public void ACarWithoutAStartSoundOrWithoutItsSoundControllerStartsAndDrives()
+	{
+		GamePlayHandler gp = City.Enter(car => car.GetComponentInChildren<CarSoundController>().StartEngine.Clip = null);
+		CarSoundController sound = gp.pTrans.GetComponent<CarSoundController>();
+		Assert.True(sound.On.Source.isPlaying && !sound.On.Source.mute);
+
+		gp = City.Enter(car => Object.Destroy(car.GetComponentInChildren<CarSoundController>()));
+		Assert.Null(gp.pTrans.GetComponent<CarSoundController>());
+		Assert.DoesNotContain("Exception", Game.Logged(() => Drive(2)));
+		Assert.True(gp.pGet.kmh > 10);
+	}
+
+	[Fact]
+	public void AStaticViewOnceReleasedGivesTheCameraBackToTheCar()
+	{
+		GamePlayHandler gp = ToEndless();
+		CameraController cam = Game.Find<CameraController>("cam");
+		cam.switchToStatic(gp.pTrans.position + new Vector3(1, 6, 1), Vector3.zero, true, 1); // as a crash shows the car
+		Player.Wait(0.5f);
+		Assert.NotEqual(cam.DefaultValues.Fov, cam.camera.fieldOfView);
+		Player.Wait(2);
+		Assert.Equal(cam.DefaultValues.Fov, cam.camera.fieldOfView);
+		Assert.InRange(Vector3.Distance(cam.transform.position, gp.pTrans.position), 4, 9);
+	}
+
+	[Fact]
 	public void SpeedBonusAndLanesGiveTheirMultipliers()
 	{
 		Assert.Equal(-0.5f, MultiplierFromSpeed.getSpeedBonusFactor(30), 4);

@@ -216,7 +216,7 @@ public class CarBehavior : MonoBehaviour {
 		
 		throttleConverted = carControl.throttle;
 		brakeForceConverted = carControl.brake;
-		rpmConverted = soundControl.factorRpmAbs;
+		rpmConverted = soundControl != null ? soundControl.factorRpmAbs : (drivetrain.rpm - drivetrain.minRPM) / (drivetrain.maxRPM - drivetrain.minRPM);
 		torqueConverted = drivetrain.torque / drivetrain.maxTorque;
 		
 		if(automaticGas && carControl.brakeKey){

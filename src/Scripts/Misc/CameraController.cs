@@ -212,13 +212,13 @@ public class CameraController : MonoBehaviour {
 		
         float genFov = Random.Range(10f, 20f);
         float offset = Time.unscaledTime;
-        while(Vector3.Distance(transform.position, storeVec) > 0.2f){
+        while(!releaseStatic && Vector3.Distance(transform.position, storeVec) > 0.2f){
             transform.position = Vector3.Lerp(transform.position, storeVec, (Time.unscaledTime - offset) * 0.001f);
             camera.fieldOfView = Mathf.Lerp(lastFov, genFov, (Time.unscaledTime - offset) * 0.25f);
             yield return new WaitForEndOfFrame();
         }
         yield return new WaitForEndOfFrame();
-        StartCoroutine(smoothRepositioning(storeRef));
+        if(!releaseStatic) StartCoroutine(smoothRepositioning(storeRef));
     }
 
     private Vector3 randomVector3 (Vector3 reference, float range){

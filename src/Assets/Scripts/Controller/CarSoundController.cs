@@ -87,22 +87,26 @@ public class CarSoundController : MonoBehaviour {
 
     IEnumerator startingDelay()
     {
-        if (!StartEngine.Source.isPlaying)
+        if (StartEngine.enabled && !StartEngine.Source.isPlaying)
         {
             StartEngine.Source.mute = false;
             StartEngine.Source.Play();
         }
 
-        yield return new WaitForSeconds(StartEngine.Source.clip.length - (StartEngine.Source.clip.length * StartBlendFactor));
+        yield return new WaitForSeconds(StartEngine.enabled ? StartEngine.Source.clip.length - (StartEngine.Source.clip.length * StartBlendFactor) : 0);
 
         for (int i = 0; i < allSources.Length; i++)
             if (allSources[i])
                 allSources[i].mute = false;
 
-        On.Source.Play();
-        Idle.Source.Play();
-        Brake.Source.Play();
-        Skid.Source.Play();
+        if (On.enabled)
+            On.Source.Play();
+        if (Idle.enabled)
+            Idle.Source.Play();
+        if (Brake.enabled)
+            Brake.Source.Play();
+        if (Skid.enabled)
+            Skid.Source.Play();
         if(Rolling.enabled)
             Rolling.Source.Play();
 
@@ -115,7 +119,7 @@ public class CarSoundController : MonoBehaviour {
         if (BrakeSplitFx.enabled)
             BrakeSplitFx.Source.volume = 0;
 
-        while (StartEngine.Source.isPlaying)
+        while (StartEngine.enabled && StartEngine.Source.isPlaying)
             yield return new WaitForEndOfFrame();
 
         Destroy(StartEngine.Source);
@@ -128,7 +132,8 @@ public class CarSoundController : MonoBehaviour {
 
 	void Update()
 	{
-        Brake.Source.volume = Mathf.Clamp01(carController.brake * Mathf.Abs(AverageWheelVelo()) * 0.1f) * Brake.Volume;
+        if (Brake.enabled)
+            Brake.Source.volume = Mathf.Clamp01(carController.brake * Mathf.Abs(AverageWheelVelo()) * 0.1f) * Brake.Volume;
 
         if (drivetrain.velo >= 4.5f)
             brakeSplitCharged = true;
@@ -149,8 +154,10 @@ public class CarSoundController : MonoBehaviour {
         factorRpm = drivetrain.rpm / drivetrain.maxRPM;
         factorRpmAbs = (drivetrain.rpm - drivetrain.minRPM) / (drivetrain.maxRPM - drivetrain.minRPM);
 
-        CalculateAudioOn();
-        CalculateAudioIdle();
+        if (On.enabled)
+            CalculateAudioOn();
+        if (Idle.enabled)
+            CalculateAudioIdle();
         CalculateAudioBlend();
 
         if (Exhaust.enabled)
