@@ -93,7 +93,7 @@ public static partial class Scenes
 		MissionHandler handler = Script<MissionHandler>("Mission");
 		handler.Mission.StartingHint = NaviPoint.Directions.Straigth;
 		handler.Mission.Objectives = Objectives(properties.Type);
-		handler.Mission.Optional = properties.RewardOptional.Where(reward => reward > 0).Select((reward, i) => Optional(optionalKinds[i])).ToArray();
+		handler.Mission.Optional = properties.RewardOptional.Select((reward, i) => reward > 0 ? Optional(optionalKinds[i]) : null).Where(optional => optional != null).ToArray();
 		handler.FieldObjective.Origine = new Vector2(0.03f, 0.75f);
 		handler.FieldCondition.Origine = new Vector2(0.03f, 0.62f);
 		handler.FieldOptional.Origine = new Vector2(0.03f, 0.45f);

@@ -307,13 +307,13 @@ public static partial class Scenes
 			Type type = f.FieldType;
 			object value = f.GetValue(target);
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type) && !(value as UnityEngine.Object) && !f.IsDefined(typeof(HideInInspector), false))
-				f.SetValue(target, Placeholder(prefix + f.Name, type, root));
+				f.SetValue(target, Placeholder(prefix + f.Name, type, root, depth));
 			else if (value != null && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly == typeof(MainMenu).Assembly && depth < 4)
 				Fill(value, root, depth + 1, f.Name);
 		}
 	}
 
-	static UnityEngine.Object Placeholder(string name, Type type, Transform root)
+	static UnityEngine.Object Placeholder(string name, Type type, Transform root, int depth)
 	{
 		if (type == typeof(GUITexture)) return Texture(name, root);
 		if (type == typeof(GUIText)) return Text(name, root);
@@ -333,7 +333,7 @@ public static partial class Scenes
 		if (typeof(Component).IsAssignableFrom(type))
 		{
 			Component c = Object(name, root).AddComponent(type);
-			if (c is MonoBehaviour) Fill(c, c.transform, 1);
+			if (c is MonoBehaviour && depth < 4) Fill(c, c.transform, depth + 1);
 			return c;
 		}
 		return Resources.Blank(name, type);

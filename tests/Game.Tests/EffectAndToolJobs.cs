@@ -22,6 +22,7 @@ public class EffectAndToolJobs
 	public void TheDeveloperMissionMenuLoadsAMissionIntoSlotZero()
 	{
 		Game.ToMainMenu();
+		Assert.True(((NpcWaypoint)Scenes.Add("NpcWaypoint")).NextChainLink); // a script that names its own kind
 		Scenes.Add("AdvMissionMenu");
 		Player.Wait(0.1f);
 		Assert.Contains("button cc03_score_006\n", Player.Screen());
@@ -52,6 +53,35 @@ public class EffectAndToolJobs
 		Assert.Equal(new[] { true, true, true, false, false }, gSys.Cached.OptionalsDone);
 	}
 
+	static T Glow<T>(Vector3 position) where T : Component
+	{
+		GameObject glow = new GameObject(typeof(T).Name);
+		glow.transform.position = position;
+		glow.AddComponent<MeshRenderer>();
+		return glow.AddComponent<T>();
+	}
+
+	[Fact]
+	public void GlowsOfTheirOwnTurnToTheCameraShowAndFadeOutOfSight()
+	{
+		Engine.Reset();
+		Camera cam = new GameObject("cam").AddComponent<Camera>();
+		cam.transform.position = new Vector3(0, 0, 10);
+		cam.transform.rotation = Quaternion.Euler(0, 180, 0); // looking back at the glows
+		wsCarGlow flare = Glow<wsCarGlow>(Vector3.zero);
+		flare.AutoDisabling.DisableType = wsCarGlow.AutoDisablingParam.Type.Fade;
+		flare.Intensity.changeType = wsCarGlow.IntensityParam.Type.Fade;
+		wsSceneGlow far = Glow<wsSceneGlow>(new Vector3(-3, 0, 0)), always = Glow<wsSceneGlow>(new Vector3(3, 0, 0));
+		far.DisableType = wsSceneGlow.DisableTypeCollection.Fade;
+		far.Intensity.changeType = wsSceneGlow.IntensityParam.Type.Fade;
+		far.visibilityRange = 5;
+		always.DisableType = wsSceneGlow.DisableTypeCollection.Never;
+		Engine.Run(3);
+		Assert.True(flare.Intensity.current > 0.9f && flare.renderer.enabled);
+		Assert.True(far.Intensity.current == 0 && !far.renderer.enabled);
+		Assert.Equal(1, Vector3.Dot(always.transform.forward, (cam.transform.position - always.transform.position).normalized), 3);
+	}
+
 	// built as a prefab is, so that its sizes are there when it wakes
 	static T Built<T>(System.Action<GameObject> set) where T : Component
 	{
@@ -80,6 +110,28 @@ public class EffectAndToolJobs
 		Assert.Equal(0, line.BarEffect.my.pixelInset.width);
 		line.setText("LV. 3");
 		Assert.Equal("LV. 3", line.gameObject.GetComponentInChildren<GUIText>().text);
+	}
+
+	[Fact]
+	public void ALineInfosGlowPlaysTheClipsItHas()
+	{
+		Engine.Reset();
+		AnimationClip positive = new AnimationClip { name = "positive" }, loop = new AnimationClip { name = "loop" };
+		UiLineInfo[] lines = new[] { loop, null }.Select(clip => Built<UiLineInfo>(go =>
+		{
+			UiLineInfo info = go.AddComponent<UiLineInfo>();
+			info.GlowEffect = new GameObject("glow").AddComponent<UiTextureBuilder>();
+			info.GlowEffect.transform.parent = go.transform;
+			info.GlowAnimPositive = positive;
+			info.GlowAnimLoop = clip;
+		})).ToArray();
+		Assert.DoesNotContain("Exception", Game.Logged(Engine.Frame));
+		foreach (UiLineInfo line in lines)
+		{
+			line.glowOnceNegative();
+			line.glowOncePositive();
+			Assert.True(line.GlowEffect.animation.IsPlaying("positive"));
+		}
 	}
 
 	[Fact]

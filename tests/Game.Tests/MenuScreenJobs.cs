@@ -80,7 +80,7 @@ public class MenuScreenJobs
 	{
 		Game.Start();
 		gPlayer.Statistics.BestScore = 8150;
-		gPlayer.Statistics.BestTime = 3725;
+		gPlayer.Statistics.BestTime = 93725;
 		gPlayer.Statistics.BestDistance = 9000;
 		gPlayer.Statistics.TotalDistanceDriven = 12500;
 		gPlayer.Statistics.TotalTimeDriven = 125;
@@ -92,7 +92,7 @@ public class MenuScreenJobs
 		Player.Wait(6);
 		ILookup<string, string> shown = Engine.FindAll<StatisticField>().ToLookup(f => f.Caption.text, f => f.Value.text);
 		Assert.Equal("8150", shown["BEST SCORE"].Single());
-		Assert.Equal("1h 2m 5s", shown["LONGEST RUN"].Single());
+		Assert.Equal("26h 2m 5s", shown["LONGEST RUN"].Single());
 		Assert.Equal("9000m", shown["LONGEST DISTANCE"].Single());
 		Assert.Equal("12.50km", shown["TOTAL DISTANCE COVERED"].Single());
 		Assert.Equal(" 2m 5s", shown["TOTAL DRIVING TIME"].Single());

@@ -58,17 +58,41 @@ public class MissionJobs
 	[Fact]
 	public void PlayLoadsTheMissionWithItsRewardsCached()
 	{
-		Missions.Start(CarName.Civic86, Missions.Slots(Taxi, CarCategory.Common, CarName.Civic86, 1));
-		Missions.Play(0);
+		int[] rewards = gMissionReg.Missions[Taxi].RewardOptional;
+		gMissionReg.Missions[Taxi].RewardOptional = new[] { 0, 750, 500, 0, 0 }; // no first optional
+		try
+		{
+			Missions.Start(CarName.Civic86, Missions.Slots(Taxi, CarCategory.Common, CarName.Civic86, 1));
+			Missions.Play(0);
+		}
+		finally { gMissionReg.Missions[Taxi].RewardOptional = rewards; }
 		Assert.Equal("CC_W02_taxi_01", Application.loadedLevelName);
 		Assert.Equal(0, gSys.Cached.Slot);
 		Assert.Equal(1575, gSys.Cached.MainReward);
-		Assert.Equal(new[] { 500, 750, 500, 0, 0 }, gSys.Cached.OptionalRewards);
+		Assert.Equal(new[] { 0, 750, 500, 0, 0 }, gSys.Cached.OptionalRewards);
 		Assert.Equal(CarName.Civic86, gSys.Cached.BonusCarsName);
 		Assert.Equal(SkillNames.mTaxi, gSys.Cached.RelatedSkill);
 		Assert.Contains("Pick up the passenger and drop them off.", Shown("Description"));
 		Assert.Contains("0/2", Shown("Value"));
-		Assert.Equal(3, Object.FindObjectOfType<MissionHandler>().Mission.Optional.Length);
+		Assert.Equal(new[] { Optionals.OptionalTypes.LifeLimit, Optionals.OptionalTypes.NotOpposite },
+			Object.FindObjectOfType<MissionHandler>().Mission.Optional.Select(o => o.Type));
+	}
+
+	[Fact]
+	public void AChainClockOnAPointsObjectiveStartsEachZoneAtItsOwnTime()
+	{
+		GamePlayHandler gp = Missions.PlayFirst(Taxi, CarCategory.Common, CarName.Civic86);
+		Objective points = (Objective)Scenes.Add("Objective"); // through the ride's zones
+		points.Type = Objective.ObjectiveTypes.PointsDefault;
+		points.Condition = Objective.ConditionTypes.ChainTime;
+		points.ChainInitTime = 60;
+		points.Unfreeze();
+		Input.SetAxis("Vertical", 1);
+		try { for (int i = 0; i < 150 && points.index == 0; i++) Player.Wait(0.1f); }
+		finally { Input.SetAxis("Vertical", 0); }
+		Assert.Equal(1, points.index);
+		float left = float.Parse(points.conditionMsg.TrimEnd(' ', 's'), System.Globalization.CultureInfo.InvariantCulture);
+		Assert.InRange(left, 0, points.Zones[1].TimeToPass * gCarReg.CarsByName[CarName.Civic86].RatingTime);
 	}
 
 	[Fact]

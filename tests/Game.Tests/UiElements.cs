@@ -11,11 +11,11 @@ public class UiElements
 		return t;
 	}
 
-	static void Click(float x)
+	static void Click(float x, float held = 0.02f)
 	{
 		Input.mousePosition = new Vector3(x * Screen.width + 5, 0.5f * Screen.height + 5, 0);
 		Input.SetMouseButton(true);
-		Engine.Frame();
+		Engine.Run(held);
 		Input.SetMouseButton(false);
 		Engine.Run(0.06f);
 	}
@@ -37,6 +37,8 @@ public class UiElements
 		Assert.Equal(9, dialog.respond);
 
 		dialog.respond = 0;
+		Click(0.1f, 1); // a long press is no click
+		Assert.Equal(0, dialog.respond);
 		Click(0.1f);
 		Assert.Equal(1, dialog.respond);
 		Engine.Run(0.1f);
@@ -74,5 +76,22 @@ public class UiElements
 		Engine.Run(1.2f);
 		Assert.Equal(-0.5f, button.StateOn.transform.position.x, 3);
 		Assert.Equal(-0.5f, button.StateOff.transform.position.x, 3);
+	}
+
+	[Fact]
+	public void AnElementOnAnOffsetParentSlidesInToWhereItStands()
+	{
+		Engine.Reset();
+		Transform panel = new GameObject("panel").transform;
+		panel.position = new Vector3(0.2f, 0, 0);
+		GUITexture hint = Texture("hint", 0.5f);
+		hint.transform.parent = panel;
+		UiShwubble slide = hint.gameObject.AddComponent<UiShwubble>();
+		slide.AnimateLocal = true;
+		slide.StartPosition = -0.5f;
+		Engine.Frame();
+		Assert.Equal(-0.3f, hint.transform.position.x, 3);
+		Engine.Run(1.2f);
+		Assert.Equal(0.5f, hint.transform.position.x, 3);
 	}
 }

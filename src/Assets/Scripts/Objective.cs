@@ -476,11 +476,11 @@ public class Objective : MonoBehaviour {
 			
 			if (Zones[index].Inside)
 				if (index < length){
-					cTimeOffsetUpToDate = false;
+					cTimeOffsetUpToDate = ZeroFirst = false;
                     shootHint(index);
 					index++;
 				} else {
-					cTimeOffsetUpToDate = false;
+					cTimeOffsetUpToDate = ZeroFirst = false;
                     shootHint(index);
                     index = 0;
 				}			

@@ -92,7 +92,7 @@ public class UiClickManager : MonoBehaviour {
 			}
 			if(Input.GetMouseButtonUp(0)){
 				releaseVec = new Vector2(Input.mousePosition.x/sw, Input.mousePosition.y/sh);
-				heldDownTime = 0;
+				timerWhileHeld();
 			}
 			if(IsHeldDown){
 				heldVec = new Vector2(Input.mousePosition.x/sw, Input.mousePosition.y/sh);

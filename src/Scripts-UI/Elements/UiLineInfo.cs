@@ -100,12 +100,12 @@ public class UiLineInfo : MonoBehaviour {
 			GlowEffect.transform.localPosition = Vector3.forward*3;
 			GlowEffect.my.pixelInset = myRef.my.pixelInset;
 			GlowEffect.my.color = Color.clear;
-			if(glowCanShot && glowCanLoop){
+			if(glowCanShot || glowCanLoop){
 				GlowEffect.gameObject.AddComponent<Animation>();
 				GlowEffect.animation.playAutomatically = false;
-				GlowEffect.animation.AddClip(GlowAnimPositive, GlowAnimPositive.name);
-				GlowEffect.animation.AddClip(GlowAnimNegative, GlowAnimNegative.name);
-				GlowEffect.animation.AddClip(GlowAnimLoop, GlowAnimLoop.name);
+				if(glowCanShot) GlowEffect.animation.AddClip(GlowAnimPositive, GlowAnimPositive.name);
+				if(GlowAnimNegative != null) GlowEffect.animation.AddClip(GlowAnimNegative, GlowAnimNegative.name);
+				if(glowCanLoop) GlowEffect.animation.AddClip(GlowAnimLoop, GlowAnimLoop.name);
 			}
 		}
 	}
@@ -132,7 +132,7 @@ public class UiLineInfo : MonoBehaviour {
 	}
 	
 	public void glowOnceNegative(){
-		if(glowCanShot) GlowEffect.animation.Play(GlowAnimNegative.name);
+		if(glowCanShot && GlowAnimNegative != null) GlowEffect.animation.Play(GlowAnimNegative.name);
 	}
 	
 	public void glowLoop(){

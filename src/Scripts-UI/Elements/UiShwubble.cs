@@ -30,7 +30,7 @@ public class UiShwubble : MonoBehaviour {
 				(transform.parent)? transform.parent.position.x : 0 : 
 				(transform.parent)? transform.parent.position.y : 0;
 			StartPosition += b;
-			TargetPosition += b;
+			if(!ActualPositionIsTarget) TargetPosition += b;
 		}
 		
 		if(AlongAxis == ShwubbleAxis.Horizontal) transform.position = new Vector3(StartPosition, my.position.y, my.position.z);

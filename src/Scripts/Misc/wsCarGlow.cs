@@ -69,7 +69,8 @@ public class wsCarGlow : MonoBehaviour {
 			Intensity.current = Intensity.wanted = Intensity.initial;
 			ApplyIntensity();
 		} else {
-			Intensity.current = Intensity.wanted = 0;
+			Intensity.current = 0;
+			Intensity.wanted = Intensity.initial;
 		}
 	}
 	

@@ -91,21 +91,21 @@ public class wsSceneGlow : MonoBehaviour
 				case IntensityParam.Type.Instant:	Intensity.current = Intensity.wanted; break;
 				default: 							Intensity.changeType = IntensityParam.Type.Instant; break;
 				}
-				
-				
-				if (AnimControlled)
-				{
-					visibilityRange = (animSwitchOnOff ? storedVisRange : 0.01f);
-				}
-				
-				Align();
-				Disabling();
-				ApplyIntensity();
+			}
+			
+			
+			if (AnimControlled)
+			{
+				visibilityRange = (animSwitchOnOff ? storedVisRange : 0.01f);
+			}
+			
+			Align();
+			if (DisableType != DisableTypeCollection.Never) Disabling();
+			ApplyIntensity();
 
-				if (Zoom.enable)
-				{
-					zoomCalcuation();
-				}
+			if (Zoom.enable)
+			{
+				zoomCalcuation();
 			}
 					
 			
@@ -144,7 +144,7 @@ public class wsSceneGlow : MonoBehaviour
 		if (goChange)
 		{
 			Intensity.current = (!autoActiveState ? 
-			    Mathf.Lerp(Intensity.current, Intensity.wanted, Time.deltaTime * Intensity.changeSpeed) :
+			    Mathf.Lerp(Intensity.current, 0f, Time.deltaTime * Intensity.changeSpeed) :
 			    Mathf.Lerp(Intensity.current, Intensity.overrideAd, Time.deltaTime * Intensity.changeSpeed));
 				
 			

@@ -141,7 +141,7 @@ public class StatisticsMenuController : MonoBehaviour
     string formattedHMS(System.TimeSpan span)
     {
         try 
-        {   int hr  = span.Hours;
+        {   int hr  = (int)span.TotalHours;
             int min = span.Minutes;
             int sec = span.Seconds;
 
