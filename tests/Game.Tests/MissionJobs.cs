@@ -81,7 +81,7 @@ public class MissionJobs
 	[Fact]
 	public void AChainClockOnAPointsObjectiveStartsEachZoneAtItsOwnTime()
 	{
-		GamePlayHandler gp = Missions.PlayFirst(Taxi, CarCategory.Common, CarName.Civic86);
+		Missions.PlayFirst(Taxi, CarCategory.Common, CarName.Civic86);
 		Objective points = (Objective)Scenes.Add("Objective"); // through the ride's zones
 		points.Type = Objective.ObjectiveTypes.PointsDefault;
 		points.Condition = Objective.ConditionTypes.ChainTime;
