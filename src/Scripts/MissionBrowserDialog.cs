@@ -42,7 +42,7 @@ public class MissionBrowserDialog : MonoBehaviour
 	{
 		if( FindObjectOfType<UiClickManager>() )
 		{
-			cm = (UiClickManager)FindObjectOfType<UiClickManager>().GetComponent<UiClickManager>();
+			cm = FindObjectOfType<UiClickManager>().GetComponent<UiClickManager>();
 		}
 		else
 		{

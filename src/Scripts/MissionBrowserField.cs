@@ -92,7 +92,7 @@ public class MissionBrowserField : MonoBehaviour
 		}
 		
 		IconIndex						= (int)type;
-		TagIndex						= (int)rarity;
+		TagIndex						= rarity;
 		
 		StartCoroutine( delayedCleanUp( CategoryIndex, IconIndex, TagIndex ) );
 	}

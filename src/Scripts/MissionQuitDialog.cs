@@ -22,7 +22,7 @@ public class MissionQuitDialog : MonoBehaviour
 	{
 		if( FindObjectOfType<UiClickManager>() )
 		{
-			cm = (UiClickManager)FindObjectOfType<UiClickManager>().GetComponent<UiClickManager>();
+			cm = FindObjectOfType<UiClickManager>().GetComponent<UiClickManager>();
 		}
 		else
 		{

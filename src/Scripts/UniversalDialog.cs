@@ -33,7 +33,7 @@ public class UniversalDialog : MonoBehaviour
 	{
 		if( FindObjectOfType<UiClickManager>() )
 		{
-			cm = (UiClickManager)FindObjectOfType<UiClickManager>().GetComponent<UiClickManager>();
+			cm = FindObjectOfType<UiClickManager>().GetComponent<UiClickManager>();
 		}
 		else
 		{

@@ -657,16 +657,16 @@ public class Objective : MonoBehaviour {
 				hostScript.AddComponent<MultiplierFromOvertake>();
 				hostScript.AddComponent<MultiplierFromLanes>();
 				hostScript.AddComponent<OnceBonusOvertake>();
-				pc = hostScript.AddComponent<PointsCalculation>().GetComponent<PointsCalculation>();
+				pc = hostScript.AddComponent<PointsCalculation>();
 				break;
 
 			case ObjectiveTypes.PointsOpposite:
 				float targetOpp = TargetPoints + (TargetPoints * gCarReg.CarsByName[gPlayer.Current.Car].RatingPoints);
 				TargetPoints = Mathf.FloorToInt(targetOpp);
 				hostScript.AddComponent<MultiplierFromSpeed>();
-				op = hostScript.AddComponent<MultiplierFromOpposite>().GetComponent<MultiplierFromOpposite>();
+				op = hostScript.AddComponent<MultiplierFromOpposite>();
 				hostScript.AddComponent<MultiplierFromLanes>();
-				pc = hostScript.AddComponent<PointsCalculation>().GetComponent<PointsCalculation>();
+				pc = hostScript.AddComponent<PointsCalculation>();
 				break;
 				
 			case ObjectiveTypes.PointsOvertake:

@@ -25,7 +25,7 @@ public class UiLineInfo : MonoBehaviour {
 		g.transform.localPosition = new Vector3(0, 0, GraphicPosition.z+1);
 		g.transform.localRotation = Quaternion.identity;
 		g.transform.localScale = Vector3.zero;
-		myText = g.AddComponent<GUIText>().guiText;
+		myText = g.AddComponent<GUIText>();
 		myText.font = Resources.Load<Font>("UI/Fonts/"+FontName);
 		
 		myRef = this.GetComponent<UiTextureBuilder>();

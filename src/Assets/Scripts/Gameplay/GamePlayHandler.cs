@@ -83,11 +83,11 @@ public class GamePlayHandler:MonoBehaviour
 		Object.Instantiate (Resources.Load ("UI/Global/fadeInFx"));
 		Resources.UnloadUnusedAssets ();
 		GameObject startObj = GameObject.Find ("_startPos");
-		Transform t = (bool)startObj ? startObj.transform : null;
+		Transform t = startObj ? startObj.transform : null;
 		
 		try
 		{
-			Object.Instantiate (Resources.Load<GameObject> ("Player/" + ((this.LoadOverride.Length > 0) ? this.LoadOverride : gCarReg.CarsByName [gPlayer.Current.Car].loadingName)), (bool)t ? t.position : this.startPoint, (bool)t ? t.rotation : this.startRot);
+			Object.Instantiate (Resources.Load<GameObject> ("Player/" + ((this.LoadOverride.Length > 0) ? this.LoadOverride : gCarReg.CarsByName [gPlayer.Current.Car].loadingName)), t ? t.position : this.startPoint, t ? t.rotation : this.startRot);
 		}
 		catch
 		{
@@ -231,7 +231,7 @@ public class GamePlayHandler:MonoBehaviour
 	{
 		this.RevAreas = new System.Collections.Generic.List<ReverbArea> (this.RevAreas.Where (delegate (ReverbArea l)
 		{
-			return (bool)l;
+			return l;
 		}));
 	}
 	
@@ -300,7 +300,7 @@ public class GamePlayHandler:MonoBehaviour
 			
 			if (Physics.Raycast (this.pTrans.position + Vector3.up * 0.5f, Vector3.down, out hit, 10f))
 			{
-				this.driveOnSidewalk = (bool)hit.collider && hit.collider.tag == "Sidewalk";
+				this.driveOnSidewalk = hit.collider && hit.collider.tag == "Sidewalk";
 			}
 			else
 			{

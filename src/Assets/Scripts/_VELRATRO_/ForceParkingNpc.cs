@@ -33,7 +33,7 @@ public class ForceParkingNpc : MonoBehaviour {
 		Quaternion q = my.rotation * Quaternion.AngleAxis(Random.Range(-3f, 3f), Vector3.up);
 		int r = Random.Range(0, wpc.availableCars.Length);
 		GameObject go = (GameObject)Instantiate(wpc.availableCars[r], newPos2, q);
-		ParkingCar = (NpcParker)go.GetComponent<NpcParker>();
+		ParkingCar = go.GetComponent<NpcParker>();
 		ParkingCar.ExternalControl = true;
 	}
 }
