@@ -4,7 +4,7 @@ public class NpcPolice : MonoBehaviour
 {
 	public enum TaskCollection { Normal, Pursue, Manual }
 
-	public NpcPolice.TaskCollection Task;
+	public TaskCollection Task;
 
 	[System.Serializable]
 	public class NavigationProps
@@ -16,7 +16,7 @@ public class NpcPolice : MonoBehaviour
 		public Vector3 target = Vector3.zero;
 	}
 
-	public NpcPolice.NavigationProps Navi;
+	public NavigationProps Navi;
 
 	private float[] fHitMatrix = new float[3];
 	private float wantedSpeed, allowedSpeed;

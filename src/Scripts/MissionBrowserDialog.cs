@@ -148,7 +148,7 @@ public class MissionBrowserDialog : MonoBehaviour
 		bool German							= gSys.Info.SysLang == "German";
 		switch( Type )
 		{
-		case MissionBrowserDialog.Types.BonusMatch:
+		case Types.BonusMatch:
 			Destroy( Garage.gameObject );
 			Garage							= null;
 			Destroy( HintCarBonus.gameObject );
@@ -185,7 +185,7 @@ public class MissionBrowserDialog : MonoBehaviour
 
 			Caption.text					= German ? CaptionPlayDE : CaptionPlayEN;
 			break;
-		case MissionBrowserDialog.Types.BonusMismatch:
+		case Types.BonusMismatch:
 			Destroy( Garage.gameObject );
 			Garage							= null;
 			Destroy( HintCar.gameObject );
@@ -222,7 +222,7 @@ public class MissionBrowserDialog : MonoBehaviour
 
 			Caption.text					= German ? CaptionPlayDE : CaptionPlayEN;
 			break;
-		case MissionBrowserDialog.Types.CategoryMismatch:
+		case Types.CategoryMismatch:
 			Destroy( Play.gameObject );
 			Play							= null;
 			Destroy( HintCar.gameObject );

@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -10,7 +12,7 @@ public class GamePlayHandler:MonoBehaviour
 		Racing = 2
 	}
 	
-	public GamePlayHandler.GameTypes GameType;
+	public GameTypes GameType;
 	public string LoadOverride = string.Empty;
 	[HideInInspector]
 	public bool driveOnSidewalk;
@@ -51,7 +53,7 @@ public class GamePlayHandler:MonoBehaviour
 	public Color FogDefault = new Color (0.60784f, 0.83137f, 1f, 1f);
 	public Color FogUnderground = new Color (0.2549f, 0.23921f, 0.18039f, 1f);
 	public Range FogDepthTrans = new Range(){ Min = 1, Max = 6 };
-	public GamePlayHandler.MessageProperties Messages;
+	public MessageProperties Messages;
 	[HideInInspector]
 	public bool lifeOk = true;
 	private bool fuelOk = true;
@@ -75,7 +77,7 @@ public class GamePlayHandler:MonoBehaviour
 	private Vector3 lastPos;
 	private Tachometer Tacho;
 	private GameMusicControl gmc;
-	public System.Collections.Generic.List<ReverbArea> RevAreas = new System.Collections.Generic.List<ReverbArea> ();
+	public List<ReverbArea> RevAreas = new List<ReverbArea> ();
 	private AudioReverbFilter revb;
 	
 	private void Awake ()
@@ -220,19 +222,13 @@ public class GamePlayHandler:MonoBehaviour
 	
 	private float reverbOverrideFactor ()
 	{
-		float fac2 = (this.RevAreas.Count > 0) ? this.RevAreas.Max (delegate (ReverbArea a)
-			{
-				return a.fac;
-			}) : 0f;
-		return Mathf.Max (this.depthFac, fac2);
+		float areaFac = (this.RevAreas.Count > 0) ? this.RevAreas.Max (a => a.fac) : 0f;
+		return Mathf.Max (this.depthFac, areaFac);
 	}
 	
 	public void cleanUpAreas ()
 	{
-		this.RevAreas = new System.Collections.Generic.List<ReverbArea> (this.RevAreas.Where (delegate (ReverbArea l)
-		{
-			return l;
-		}));
+		this.RevAreas = new List<ReverbArea> (this.RevAreas.Where (l => l));
 	}
 	
 	private void updateTacho ()
@@ -364,7 +360,7 @@ public class GamePlayHandler:MonoBehaviour
 		}
 	}
 	
-	private System.Collections.IEnumerator quitGameEndless ()
+	private IEnumerator quitGameEndless ()
 	{
 		if (!this.lifeOk)
 		{
@@ -420,7 +416,7 @@ public class GamePlayHandler:MonoBehaviour
 		Application.LoadLevel ("Loader");
 	}
 	
-	private System.Collections.IEnumerator quitGameMissionSuccess ()
+	private IEnumerator quitGameMissionSuccess ()
 	{
 		float lerp = 0f;
 		
@@ -449,7 +445,7 @@ public class GamePlayHandler:MonoBehaviour
 		Application.LoadLevel ("Loader");
 	}
 	
-	private System.Collections.IEnumerator quitGameMissionFail ()
+	private IEnumerator quitGameMissionFail ()
 	{
 		bool byCondition = false;
 		
@@ -495,7 +491,7 @@ public class GamePlayHandler:MonoBehaviour
 		Object.Instantiate (Resources.Load ("UI/Pause/PauseMissionFail"));
 	}
 	
-	private System.Collections.IEnumerator quitByKilledFx ()
+	private IEnumerator quitByKilledFx ()
 	{
 		this.allowQuitting = false;
 		this.pGet.died = true;
@@ -521,7 +517,7 @@ public class GamePlayHandler:MonoBehaviour
 		this.allowQuitting = true;
 	}
 	
-	private System.Collections.IEnumerator quitByFuelFx ()
+	private IEnumerator quitByFuelFx ()
 	{
 		this.allowQuitting = false;
 		this.gmc.dampVolumeNow (3);
@@ -624,14 +620,14 @@ public class GamePlayHandler:MonoBehaviour
 		}
 	}
 	
-	private System.Collections.IEnumerator messageRgCooldown ()
+	private IEnumerator messageRgCooldown ()
 	{
 		this.Messages.canPostRegular = false;
 		yield return new WaitForSeconds (0.3f);
 		this.Messages.canPostRegular = true;
 	}
 	
-	private System.Collections.IEnumerator messageCcCooldown ()
+	private IEnumerator messageCcCooldown ()
 	{
 		this.Messages.canPostCritical = false;
 		yield return new WaitForSeconds (0.6f);
@@ -646,9 +642,9 @@ public class GamePlayHandler:MonoBehaviour
 		public AnimationClip AnimRegular;
 		public AnimationClip AnimCritical;
 		[HideInInspector]
-		public System.Collections.Generic.List<ThrowMessage> regularQueue;
+		public List<ThrowMessage> regularQueue;
 		[HideInInspector]
-		public System.Collections.Generic.List<ThrowMessage> criticalQueue;
+		public List<ThrowMessage> criticalQueue;
 		[HideInInspector]
 		public bool canPostRegular = true;
 		[HideInInspector]
