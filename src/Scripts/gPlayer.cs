@@ -39,7 +39,7 @@ public static class gPlayer {
 	
 	public static void SetCarSeat(CarName car)
 	{
-		if((int)car > 0) {
+		if(car > CarName.None) {
 			if(IsCarOwned(car)) { 
 				int value = (int)car; 
 				string mod = gEncrypt.ToDB(gEncrypt.EncryptINT(value)); 
@@ -49,7 +49,7 @@ public static class gPlayer {
 				Debug.LogWarning("[gPlayer]: Try to seat in '"+car.ToString()+"'. This is invalid due not owned!");
 			}
 		} else if(!PlayerPrefs.HasKey(gEncrypt.ToDB("e5z8e9ss3f2ffe2c0"))) { 
-			PlayerPrefs.SetString(gEncrypt.ToDB("e5z8e9ss3f2ffe2c0"), gEncrypt.ToDB(gEncrypt.EncryptINT(100))); 
+			PlayerPrefs.SetString(gEncrypt.ToDB("e5z8e9ss3f2ffe2c0"), gEncrypt.ToDB(gEncrypt.EncryptINT((int)CarName.Civic86))); 
 			Debug.Log("[gPlayer]: Can not find Loading-Car-Key! Using Kiwi '86."); 
 		} else {
 			string result = gEncrypt.FromDB(PlayerPrefs.GetString(gEncrypt.ToDB("e5z8e9ss3f2ffe2c0"))); 

@@ -706,8 +706,8 @@ private UiClickManager cm;
 
 		gSys.Cached.MainReward = gSys.Cached.Slot = 0;
 		gSys.Cached.OptionalRewards = new int[0];
-		gSys.Cached.BonusCarsName = 0;
-		gSys.Cached.RelatedSkill = (SkillNames) 100;
+		gSys.Cached.BonusCarsName = CarName.None;
+		gSys.Cached.RelatedSkill = SkillNames.NONE;
 		
 		ButtonMenu.GetComponent<UiShwubble>().shwubbleIn();
 		ButtonBrowser.GetComponent<UiShwubble>().shwubbleIn();

@@ -76,7 +76,7 @@ public class MainMenu : MonoBehaviour
 		
 		settingsLast = settingsNow = translateSettings();
 
-		gPlayer.SetCarSeat(0);
+		gPlayer.SetCarSeat(CarName.None);
 		LoadCar();
 		
 		if (gSys.Info.ShowAds == false)

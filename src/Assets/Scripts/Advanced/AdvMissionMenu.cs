@@ -50,7 +50,7 @@ public class AdvMissionMenu : MonoBehaviour {
 	
 	SkillNames getRelatedSkill(MissionDisplayTypes type) {
 		switch (type) {
-			default: return (SkillNames)100;
+			default: return SkillNames.NONE;
 			case MissionDisplayTypes.Taxi: return SkillNames.mTaxi;
 			case MissionDisplayTypes.Pizza: return SkillNames.mPizza;
 			case MissionDisplayTypes.Express: return SkillNames.mExpress;
