@@ -7,7 +7,7 @@ public class OnceBonusDistance : MonoBehaviour
     [HideInInspector]
     public int  QueuedPoints ;
     private bool  dbOne ;
-    private bool  bdTwo ;
+    private bool  dbTwo ;
     private bool  dbThree ;
     private bool  dbFour ;
     private bool  dbFive ;
@@ -31,8 +31,8 @@ public class OnceBonusDistance : MonoBehaviour
         }
 
         // SecondCheck
-        if (!bdTwo && gp.RawDistanceCovered > 1500) {
-            bdTwo = true ;
+        if (!dbTwo && gp.RawDistanceCovered > 1500) {
+            dbTwo = true ;
             QueuedPoints = 1500 ;
             gp.throwOutMessage("+1.500" + (gSys.Info.SysLang == "German"? " Distanz" : " Distance") + " Bonus", true);
         }

@@ -52,47 +52,47 @@ public class OnceBonusOvertake : MonoBehaviour
             overtakedCarsQueue.Add ( hit.collider.transform.parent.GetComponent<NpcDefault>().uid );
 
             // Calculations ...
-            float disRatMe = 1.4f - hit.distance ;
+            float closeness = 1.4f - hit.distance ;
 
             if (gp.pKmh < 70)
             {
-                float me = gp.pKmh * 0.20f;
-                float adds = me + me * disRatMe;
-                float cont = criticalOvertake(adds);
-                QueuedPoints = Mathf.RoundToInt(adds + cont) ;
-                gp.throwOutMessage("+" + Mathf.Round(adds + cont) + (DE? " Überholbonus" : " Overtake"), true, cont > 0);
+                float basePoints = gp.pKmh * 0.20f;
+                float points = basePoints + basePoints * closeness;
+                float criticalPoints = criticalOvertake(points);
+                QueuedPoints = Mathf.RoundToInt(points + criticalPoints) ;
+                gp.throwOutMessage("+" + Mathf.Round(points + criticalPoints) + (DE? " Überholbonus" : " Overtake"), true, criticalPoints > 0);
             }
             else if (gp.pKmh < 120)
             {
-                float me = gp.pKmh * 0.25f;
-                float adds = me + me * disRatMe;
-                float cont = criticalOvertake(adds);
-                QueuedPoints = Mathf.RoundToInt (adds + cont) ;
-                gp.throwOutMessage("+" + Mathf.Round(adds + cont) + (DE? " Überholbonus" : " Overtake"), true, cont > 0);
+                float basePoints = gp.pKmh * 0.25f;
+                float points = basePoints + basePoints * closeness;
+                float criticalPoints = criticalOvertake(points);
+                QueuedPoints = Mathf.RoundToInt (points + criticalPoints) ;
+                gp.throwOutMessage("+" + Mathf.Round(points + criticalPoints) + (DE? " Überholbonus" : " Overtake"), true, criticalPoints > 0);
             }
             else if (gp.pKmh < 180)
             {
-                float me = gp.pKmh * 0.5f;
-                float adds = me + me * disRatMe;
-                float cont = criticalOvertake(adds);
-                QueuedPoints = Mathf.RoundToInt (adds + cont) ;
-                gp.throwOutMessage("+" + Mathf.Round(adds + cont) + (DE? " Überholbonus" : " Overtake"), true, cont > 0);
+                float basePoints = gp.pKmh * 0.5f;
+                float points = basePoints + basePoints * closeness;
+                float criticalPoints = criticalOvertake(points);
+                QueuedPoints = Mathf.RoundToInt (points + criticalPoints) ;
+                gp.throwOutMessage("+" + Mathf.Round(points + criticalPoints) + (DE? " Überholbonus" : " Overtake"), true, criticalPoints > 0);
             }
             else if (gp.pKmh < 200)
             {
-                float me = gp.pKmh * 0.75f;
-                float adds = me + me * disRatMe;
-                float cont = criticalOvertake(adds);
-                QueuedPoints = Mathf.RoundToInt (adds + cont) ;
-                gp.throwOutMessage("+" + Mathf.Round(adds + cont) + (DE? " Überholbonus" : " Overtake"), true, cont > 0);
+                float basePoints = gp.pKmh * 0.75f;
+                float points = basePoints + basePoints * closeness;
+                float criticalPoints = criticalOvertake(points);
+                QueuedPoints = Mathf.RoundToInt (points + criticalPoints) ;
+                gp.throwOutMessage("+" + Mathf.Round(points + criticalPoints) + (DE? " Überholbonus" : " Overtake"), true, criticalPoints > 0);
             }
             else
             {
-                float me = gp.pKmh * 1.5f;
-                float adds = me + me * disRatMe;
-                float cont = criticalOvertake(adds);
-                QueuedPoints = Mathf.RoundToInt (adds + cont) ;
-                gp.throwOutMessage("+" + Mathf.Round(adds + cont) + (DE? " Überholbonus" : " Overtake"), true, cont > 0);
+                float basePoints = gp.pKmh * 1.5f;
+                float points = basePoints + basePoints * closeness;
+                float criticalPoints = criticalOvertake(points);
+                QueuedPoints = Mathf.RoundToInt (points + criticalPoints) ;
+                gp.throwOutMessage("+" + Mathf.Round(points + criticalPoints) + (DE? " Überholbonus" : " Overtake"), true, criticalPoints > 0);
             }
         }
 

@@ -50,7 +50,7 @@ public class Optionals : MonoBehaviour {
    public float valueCache = 0.1f;
 	private float timeOffset = 0;
 	private float timeCache = 0;
-	private float violanceTresholdTime = 0;
+	private float violationTime = 0;
 	public float cleanValue;
 	[HideInInspector]
 	public string message;
@@ -68,12 +68,11 @@ public class Optionals : MonoBehaviour {
     /// </summary>
     void Awake()
     {
-        float newHighspeedSpeed = Mathf.Ceil(gCarReg.CarsByName [gPlayer.Current.Car].KmhLimit * HighspeedSpeed);
-        HighspeedSpeed = newHighspeedSpeed;
-        string suffixText;
-        string suffixUnit;
-        string untextSuffix;
-        string ununitSuffix ;
+        HighspeedSpeed = Mathf.Ceil(gCarReg.CarsByName [gPlayer.Current.Car].KmhLimit * HighspeedSpeed);
+        string textEN;
+        string textDE;
+        string unitEN;
+        string unitDE ;
 
         switch (Type)
         {
@@ -81,45 +80,45 @@ public class Optionals : MonoBehaviour {
                 var timeSpan = TimeSpan.FromSeconds(TimersTime);
                 var seconds = (timeSpan.Seconds > 0) ? timeSpan.Seconds + "s" : string.Empty;
                 var minutes = (timeSpan.Minutes > 0) ? timeSpan.Minutes + (seconds.Length > 1 ? "m " : "min") : string.Empty;
-                suffixText = "Finish the mission within \n" + minutes + seconds +"."; 
-                suffixUnit = "Absolviere die Mission in-\nnerhalb von " + minutes + seconds +".";
-                untextSuffix = "sec"; 
-                ununitSuffix = "s";
+                textEN = "Finish the mission within \n" + minutes + seconds +"."; 
+                textDE = "Absolviere die Mission in-\nnerhalb von " + minutes + seconds +".";
+                unitEN = "sec"; 
+                unitDE = "s";
                 Success = ColorCapable = Violateable = true;
                 break;
 
             case OptionalTypes.SpeedLimit:
-                suffixText = "Do not drive faster than \n" + SpeedLimit + " kmh."; 
-                suffixUnit = "Fahre nicht schneller als \n" + SpeedLimit +" Kmh.";
-                untextSuffix = "sec"; 
-                ununitSuffix = "s";
+                textEN = "Do not drive faster than \n" + SpeedLimit + " kmh."; 
+                textDE = "Fahre nicht schneller als \n" + SpeedLimit +" Kmh.";
+                unitEN = "sec"; 
+                unitDE = "s";
                 Success = ColorCapable = Violateable = true;
                 break;
 
             case OptionalTypes.ReachSpeedLimit:
-                suffixText = "Reach and keep driving at \n" + SpeedLimit + " kmh."; 
-                suffixUnit = "Erreiche und halte für kurze \nZeit " + SpeedLimit + " kmh.";
-                untextSuffix = ""; 
-                ununitSuffix = "";
+                textEN = "Reach and keep driving at \n" + SpeedLimit + " kmh."; 
+                textDE = "Erreiche und halte für kurze \nZeit " + SpeedLimit + " kmh.";
+                unitEN = ""; 
+                unitDE = "";
                 ColorCapable = false;
                 Violateable = false;
                 break;
 
             case OptionalTypes.LifeLimit:
-                suffixText = "Don't take more than " + MaxLifeLost + "\n damage.";
-                suffixUnit = "Vermeide mehr als " + MaxLifeLost + "\n Schadenspunkte."; 
-                untextSuffix = ""; 
-                ununitSuffix = "";
+                textEN = "Don't take more than " + MaxLifeLost + "\n damage.";
+                textDE = "Vermeide mehr als " + MaxLifeLost + "\n Schadenspunkte."; 
+                unitEN = ""; 
+                unitDE = "";
                 Success = true;
                 ColorCapable = true;
                 Violateable = true;
                 break;
 
             case OptionalTypes.LifePerfect:
-                suffixText = "Do not take any damage.";
-                suffixUnit = "Vermeide jeglichen Schaden."; 
-                untextSuffix = ""; 
-                ununitSuffix = "";
+                textEN = "Do not take any damage.";
+                textDE = "Vermeide jeglichen Schaden."; 
+                unitEN = ""; 
+                unitDE = "";
                 Success = true;
                 Violateable = true;
                 ColorCapable = false;
@@ -128,28 +127,28 @@ public class Optionals : MonoBehaviour {
             /* Highspeedlimiting check */
 
             case OptionalTypes.HighspeedOnce:
-                suffixText = "Reach the car's speed\nmaximum."; 
-                suffixUnit = "Erreiche die Maximalge-\nschwindigkeit deines Autos.";
-                untextSuffix = "";
-                ununitSuffix = "";
+                textEN = "Reach the car's speed\nmaximum."; 
+                textDE = "Erreiche die Maximalge-\nschwindigkeit deines Autos.";
+                unitEN = "";
+                unitDE = "";
                 ColorCapable = false;
                 Violateable = false;
                 break;
 
             case OptionalTypes.HighspeedByDistance:                
-                suffixText = "Drive faster than " + HighspeedSpeed + " kmh\nfor " + (HighspeedDistance < 1000 ? HighspeedDistance.ToString() + "m" : (HighspeedDistance / 1000f).ToString("N1")+"km") + ".";
-                suffixUnit = "Fahre über " + (HighspeedDistance < 1000 ? HighspeedDistance.ToString() + "m" : (HighspeedDistance / 1000f).ToString("N1")+"km") + " schneller\nals " + HighspeedSpeed + " kmh.";
-                untextSuffix = "m";
-                ununitSuffix = "m";
+                textEN = "Drive faster than " + HighspeedSpeed + " kmh\nfor " + (HighspeedDistance < 1000 ? HighspeedDistance.ToString() + "m" : (HighspeedDistance / 1000f).ToString("N1")+"km") + ".";
+                textDE = "Fahre über " + (HighspeedDistance < 1000 ? HighspeedDistance.ToString() + "m" : (HighspeedDistance / 1000f).ToString("N1")+"km") + " schneller\nals " + HighspeedSpeed + " kmh.";
+                unitEN = "m";
+                unitDE = "m";
                 ColorCapable = true;
                 Violateable = false;
                 break;
 
             case OptionalTypes.HighspeedByTime:
-                suffixText = "Drive " + HighspeedTime + "sec faster\nthan " + HighspeedSpeed + " kmh."; 
-                suffixUnit = "Fahre insgesamt " + HighspeedTime + "s\nschneller als " + HighspeedSpeed + " kmh."; 
-                untextSuffix = "sec";  
-                ununitSuffix = "s";
+                textEN = "Drive " + HighspeedTime + "sec faster\nthan " + HighspeedSpeed + " kmh."; 
+                textDE = "Fahre insgesamt " + HighspeedTime + "s\nschneller als " + HighspeedSpeed + " kmh."; 
+                unitEN = "sec";  
+                unitDE = "s";
                 ColorCapable = true;
                 Violateable = false;
                 break;
@@ -157,42 +156,42 @@ public class Optionals : MonoBehaviour {
             /* Watch out for opposite lane optionals */
 
             case OptionalTypes.NotOpposite:
-                suffixText = "Do not touch the opposite\nlane."; 
-                suffixUnit = "Fahre nicht auf die\nGegenspur.";
-                untextSuffix = ""; 
-                ununitSuffix = "";
+                textEN = "Do not touch the opposite\nlane."; 
+                textDE = "Fahre nicht auf die\nGegenspur.";
+                unitEN = ""; 
+                unitDE = "";
                 Success = Violateable = ColorCapable = true;
                 break;
             
             case OptionalTypes.OppositeByDistance:                
-                suffixText = "Drive for " + OppositeDistance + "m on the\nopposite lane."; 
-                suffixUnit = "Fahre über " + OppositeDistance + "m auf\nder Gegenspur.";
-                untextSuffix = "m"; 
-                ununitSuffix = "m";
+                textEN = "Drive for " + OppositeDistance + "m on the\nopposite lane."; 
+                textDE = "Fahre über " + OppositeDistance + "m auf\nder Gegenspur.";
+                unitEN = "m"; 
+                unitDE = "m";
                 ColorCapable = true;
                 Violateable = false;
                 break;
 
             case OptionalTypes.OppositeByTime:
-                suffixText = "Drive " + OppositeTime + "sec on the\nopposite lane."; 
-                suffixUnit = "Fahre insgesamt " + OppositeTime + "s auf\nder Gegenspur."; 
-                untextSuffix = "sec"; 
-                ununitSuffix = "s";
+                textEN = "Drive " + OppositeTime + "sec on the\nopposite lane."; 
+                textDE = "Fahre insgesamt " + OppositeTime + "s auf\nder Gegenspur."; 
+                unitEN = "sec"; 
+                unitDE = "s";
                 ColorCapable = true;
                 Violateable = false;
                 break;
 
             default:
-                suffixText = "Condition text mismatch."; 
-                suffixUnit = "Ungültige Bedingung.";  
-                untextSuffix = ""; 
-                ununitSuffix = "";
+                textEN = "Condition text mismatch."; 
+                textDE = "Ungültige Bedingung.";  
+                unitEN = ""; 
+                unitDE = "";
                 ColorCapable = Violateable = false;
                 break;
         }   
 
-        message = gSys.Info.SysLang == "German" ? suffixUnit : suffixText;
-        unit = gSys.Info.SysLang == "German" ? ununitSuffix : untextSuffix;
+        message = gSys.Info.SysLang == "German" ? textDE : textEN;
+        unit = gSys.Info.SysLang == "German" ? unitDE : unitEN;
     }
 
 	//	Shortcutcases
@@ -274,8 +273,7 @@ public class Optionals : MonoBehaviour {
 	void conditionTimer ()
 	{
 		valueCache = TimersTime - (Time.time - timeOffset);
-		var cleanValueCache = (1 - (valueCache / TimersTime) - 0.5f) * 2;
-		cleanValue = cleanValueCache;
+		cleanValue = (1 - (valueCache / TimersTime) - 0.5f) * 2;
 
 		TimeSpan t = TimeSpan.FromSeconds(valueCache);
 		cleanMessage = t.Minutes+"m "+t.Seconds+"s";
@@ -300,25 +298,25 @@ public class Optionals : MonoBehaviour {
 	
 	void conditionSpeedLimit ()
 	{
-		var valueCache = gp.pKmh;
+		var kmh = gp.pKmh;
 
-		if (valueCache > SpeedLimit) {
+		if (kmh > SpeedLimit) {
 			if (timeOffsetUpToDate == false) {
 				timeOffset = getTimeOffset ();
 				timeOffsetUpToDate = true;
 			} else {
-				violanceTresholdTime = Time.time - timeOffset;
+				violationTime = Time.time - timeOffset;
 			}
 		} else
 			timeOffsetUpToDate = false;
 
-		var cleanValueCache = (((valueCache / SpeedLimit) - 0.75f) * 4);
+		var cleanValueCache = (((kmh / SpeedLimit) - 0.75f) * 4);
 		cleanValue = cleanValueCache;
 		if (cleanValueCache < 0.3f) cleanMessage = "SPEED OK";
 		else if (cleanValueCache < 0.6f)  cleanMessage = "MIND THE LIMIT";
 		else cleanMessage = "SLOW DOWN";
 			
-		if (violanceTresholdTime > 3) {
+		if (violationTime > 3) {
 			Success = false;
 			cleanMessage = gSys.Info.SysLang == "German" ? "FEHLGESCHLAGEN" : "FAILED";
 			Violated = true;
@@ -457,9 +455,9 @@ public class Optionals : MonoBehaviour {
 	
 	void conditionHighspeedByTime ()
 	{
-		var thstime = Time.time - timeOffset;
-		valueCache += gp.pKmh > HighspeedSpeed ? thstime - timeCache : 0;
-		timeCache = thstime;		
+		var elapsed = Time.time - timeOffset;
+		valueCache += gp.pKmh > HighspeedSpeed ? elapsed - timeCache : 0;
+		timeCache = elapsed;		
 		cleanMessage = (HighspeedTime - valueCache).ToString("N0") + " sec";
 		
 		if (valueCache >= HighspeedTime) {
@@ -484,13 +482,13 @@ public class Optionals : MonoBehaviour {
 	{
 		oppositeCheck ();
 		
-		if (violanceTresholdTime > 1.5f) {
+		if (violationTime > 1.5f) {
             Success = false;
             Violated = true;
             Freezed = true;
         }
 
-		cleanValue = violanceTresholdTime / 1.5f;
+		cleanValue = violationTime / 1.5f;
 		cleanMessage = cleanValue > 0.3f ? gSys.Info.SysLang == "German" ? "ACHTUNG" : "CAUTION" : "OK";
 
 		if (cleanValue >= 1) {
@@ -508,13 +506,13 @@ public class Optionals : MonoBehaviour {
 	}
 	
 	/*
-	* OrposityByDistance
+	* OppositeByDistance
 	*/
 	
 	void conditionOppositeByDistance ()
 	{
 		oppositeCheck ();		
-		valueCache += violanceTresholdTime > 0 ? gp.distThisFrame : 0;
+		valueCache += violationTime > 0 ? gp.distThisFrame : 0;
 		cleanMessage = (OppositeDistance - valueCache).ToString("N0") + " m";
 
         if (valueCache >= OppositeDistance) {
@@ -532,15 +530,15 @@ public class Optionals : MonoBehaviour {
     }
 	
 	/*
-	* OrpositeByTime
+	* OppositeByTime
 	*/
 	
 	void conditionOppositeByTime ()
 	{
 		oppositeCheck ();		
-		var thstime = Time.time - timeOffset;
-		valueCache += violanceTresholdTime > 0 ? thstime - timeCache : 0;
-		timeCache = thstime;		
+		var elapsed = Time.time - timeOffset;
+		valueCache += violationTime > 0 ? elapsed - timeCache : 0;
+		timeCache = elapsed;		
 		cleanMessage = (OppositeTime - valueCache).ToString("N1") + " sec";
 
         if (valueCache > OppositeTime) {
@@ -577,9 +575,9 @@ public class Optionals : MonoBehaviour {
 
 		if (hit.collider && hit.collider.tag != "DirCheckKept") {
 			if (opposite) {
-				violanceTresholdTime += Time.deltaTime;
+				violationTime += Time.deltaTime;
 			}else
-				violanceTresholdTime = 0;
-		}else violanceTresholdTime = 0;
+				violationTime = 0;
+		}else violationTime = 0;
 	}
 }
