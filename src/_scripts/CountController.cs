@@ -3,10 +3,6 @@ using UnityEngine.Advertisements;
 using System.Collections;
 using System.Collections.Generic;
 
-#pragma warning disable 168
-#pragma warning restore 219
-#pragma warning disable 414
-
 [RequireComponent(typeof(UiClickManager))]
 public class CountEndlessController : MonoBehaviour
 {
@@ -43,7 +39,7 @@ private int cachedTime;
 private int cachedDistance;
 private int cachedSkill;
 private int precalculatedSkillEarnings;
-private int lcd;
+private int startCredits;
 private float offsetTime;
 private Rect storeFxRect;
 private Rect rotRect;
@@ -65,7 +61,7 @@ public float y;
 			cm = GetComponent<UiClickManager>();
 			storeFxRect = countingFx.pixelInset;
 			ProccIcon.enabled = ProccStreaks.enabled = false;
-			lcd = gPlayer.Current.Credits;
+			startCredits = gPlayer.Current.Credits;
 			vaInfo.transform.position = new Vector3(ButtonVAd.transform.position.x - ButtonVAd.pixelInset.width * 0.97f / Screen.width, ButtonVAd.transform.position.y + ButtonVAd.pixelInset.height * 0.44f / Screen.height, 3f);
 			vaInfo.text = gSys.Info.SysLang == "German" ? "Einnahmen: +" : "Earnings: +";
 			cachedPoints = gEncrypt.DecryptINT(gSys.Cached.Points);
@@ -142,7 +138,7 @@ public float y;
 				// Knopf + Info faden ein, sobald gezählt ist
 				if (!vaInit && finishCounting && Advertisement.isInitialized)
 				{
-					vaInfo.text += (currentEarnings + Mathf.RoundToInt(currentEarnings * (vaRewFactor() / 100f)) - currentEarnings).ToString();
+					vaInfo.text += Mathf.RoundToInt(currentEarnings * (vaRewFactor() / 100f)).ToString();
 					
 					UiFade fadeButton = ButtonVAd.GetComponent<UiFade>();
 					fadeButton.FadeIn();
@@ -165,7 +161,7 @@ public float y;
 				// Wenn Clip erfolgreich gesehen
 				if (!vaGet && vaRespond == ShowResult.Finished)
 				{
-					vaRewaring();
+					vaRewarding();
 					
 					vaGet = true;
 					
@@ -241,7 +237,7 @@ public float y;
 					digEarnings.text = currentEarnings.ToString("N0").Replace(",", ".");
 		
 					if (newBalance)
-						newBalance.updateValue((lcd + currentEarnings).ToString("n0").Replace(",", "."));
+						newBalance.updateValue((startCredits + currentEarnings).ToString("n0").Replace(",", "."));
 				}
 
 				finishCounting = cachedPoints <= 0 && cachedTime <= 0 && cachedDistance <= 0 && cachedSkill <= 0 && currentEarnings == targetEarnings;
@@ -260,10 +256,8 @@ public float y;
 		
 						float chance = Random.Range(0f, 100f);
 		
-						bool yeah = chances.InsideIncl(chance);
-		
 						// wenn Chance getroffen
-						if (yeah)
+						if (chances.InsideIncl(chance))
 						{
 							StartCoroutine(proccDoubleFx());
 						}
@@ -294,23 +288,17 @@ public float y;
 		
 		private int earningsFromTime()
 		{
-			float a = Mathf.CeilToInt(cachedTime * 1.6f);
-			
-			return Mathf.CeilToInt(a);
+			return Mathf.CeilToInt(cachedTime * 1.6f);
 		}
 		
 		private int earningsFromDistance()
 		{
-			float a = Mathf.CeilToInt(cachedDistance * 0.16f);
-			
-			return Mathf.CeilToInt(a);
+			return Mathf.CeilToInt(cachedDistance * 0.16f);
 		}
 		
 		private int vaRewFactor()
 		{
-			float factor = 25f + gPlayer.TotalCarsOwned;
-			
-			return Mathf.CeilToInt(factor);
+			return Mathf.CeilToInt(25f + gPlayer.TotalCarsOwned);
 		}
 		
 		private void countFx()
@@ -393,7 +381,7 @@ public float y;
 			targetEarnings = currentEarnings * 2;
 		}
 		
-		private void vaRewaring()
+		private void vaRewarding()
 		{	
 			// weiterzählen
 			finishCounting = false;
@@ -468,7 +456,7 @@ public float y;
 		bool ger = gSys.Info.SysLang == "German";
 			
 		newBalance = Instantiate(Resources.Load<StatisticField>("UI/CountEndless/tip_balance")) as StatisticField;
-		newBalance.setInfo(ger ? "NEUES GUTHABEN:" : "ACTUAL BALANCE:", (lcd + currentEarnings).ToString("n0").Replace(",", "."));
+		newBalance.setInfo(ger ? "NEUES GUTHABEN:" : "ACTUAL BALANCE:", (startCredits + currentEarnings).ToString("n0").Replace(",", "."));
 		
 		newBalance.transform.position = new Vector3(0.5f, PosFields[PosFields.Count - 1].transform.position.y + (PosFields[PosFields.Count - 1].transform.position.y - PosFields[PosFields.Count - 2].transform.position.y), 4f);
 	

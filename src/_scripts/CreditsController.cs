@@ -1,9 +1,5 @@
 using UnityEngine;
 
-#pragma warning disable 168
-#pragma warning restore 219
-#pragma warning disable 414
-
 public class CreditsController : MonoBehaviour
 {
 

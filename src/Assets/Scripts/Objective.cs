@@ -356,14 +356,12 @@ public class Objective : MonoBehaviour {
 		}
 
 	private void objectiveAccelerate(){
-		float kh = gp.pKmh;
-		float kmhTarget = TargetSpeed;
-		bool done = (kh >= kmhTarget);
+		bool done = (gp.pKmh >= TargetSpeed);
 		
 		if (done) {
 			objectiveValue = gSys.Info.SysLang == "German" ? "Erreiche die Zielzone." : "Drive thru the checkpoint.";
 		} else 
-			objectiveValue = Mathf.RoundToInt(kh) + " / " + kmhTarget + " kmh";
+			objectiveValue = Mathf.RoundToInt(gp.pKmh) + " / " + TargetSpeed + " kmh";
 		
 		if (Zones[0].Inside) {
 			if (done) {
@@ -539,10 +537,7 @@ public class Objective : MonoBehaviour {
 	}
 
 	private void conditionFasterAs() {
-		float kh = gp.pKmh;
-		float kmh = FasterAsSpeed;
-		
-		if (kh < kmh) {
+		if (gp.pKmh < FasterAsSpeed) {
 			
 			if (!cTimeOffsetUpToDate) {
 				cTimeOffset = getTimeOffset();
@@ -557,7 +552,7 @@ public class Objective : MonoBehaviour {
 		}   
 		
 		conditionValue = Mathf.Clamp01(cTimeCache / 3.0f);	
-		conditionMsg = (gSys.Info.SysLang == "German" ? "Min. Kmh: " : "Min. Speed: ") + kmh + " kmh"; 
+		conditionMsg = (gSys.Info.SysLang == "German" ? "Min. Kmh: " : "Min. Speed: ") + FasterAsSpeed + " kmh"; 
 		
 		if (cTimeCache > 4.0f) {
 				this.Freezed = this.hasFailed = true;
@@ -565,10 +560,7 @@ public class Objective : MonoBehaviour {
 	}
 
 	private void conditionSlowerAs() {
-		float kh = gp.pKmh;
-		float kmh = SlowerAsKmh;
-		
-		if (kh > kmh) {
+		if (gp.pKmh > SlowerAsKmh) {
 			
 			if (!cTimeOffsetUpToDate) {
 				cTimeOffset = getTimeOffset();
@@ -583,7 +575,7 @@ public class Objective : MonoBehaviour {
 		}   
 		
 		conditionValue = Mathf.Clamp01(cTimeCache / 3.0f);			
-		conditionMsg = (gSys.Info.SysLang == "German" ? "Fahre unter: " : "Slower as: ") + kmh + " kmh"; 
+		conditionMsg = (gSys.Info.SysLang == "German" ? "Fahre unter: " : "Slower as: ") + SlowerAsKmh + " kmh"; 
 		
 		if (cTimeCache > 4.0f) {
 				this.Freezed = this.hasFailed = true;
@@ -644,14 +636,12 @@ public class Objective : MonoBehaviour {
 		switch (Type) {
 			
 			case ObjectiveTypes.Accelerate:
-				float targetK = Mathf.Ceil(gCarReg.CarsByName[gPlayer.Current.Car].KmhLimit * TargetSpeed);
-				TargetSpeed = targetK;
+				TargetSpeed = Mathf.Ceil(gCarReg.CarsByName[gPlayer.Current.Car].KmhLimit * TargetSpeed);
 				break;
 
 
 			case ObjectiveTypes.PointsDefault:
-				float targetDef = TargetPoints + (TargetPoints * gCarReg.CarsByName[gPlayer.Current.Car].RatingPoints);
-				TargetPoints = Mathf.FloorToInt(targetDef);
+				TargetPoints = Mathf.FloorToInt(TargetPoints + (TargetPoints * gCarReg.CarsByName[gPlayer.Current.Car].RatingPoints));
 				hostScript.AddComponent<MultiplierFromSpeed>();
 				hostScript.AddComponent<MultiplierFromOpposite>();
 				hostScript.AddComponent<MultiplierFromOvertake>();
@@ -661,8 +651,7 @@ public class Objective : MonoBehaviour {
 				break;
 
 			case ObjectiveTypes.PointsOpposite:
-				float targetOpp = TargetPoints + (TargetPoints * gCarReg.CarsByName[gPlayer.Current.Car].RatingPoints);
-				TargetPoints = Mathf.FloorToInt(targetOpp);
+				TargetPoints = Mathf.FloorToInt(TargetPoints + (TargetPoints * gCarReg.CarsByName[gPlayer.Current.Car].RatingPoints));
 				hostScript.AddComponent<MultiplierFromSpeed>();
 				op = hostScript.AddComponent<MultiplierFromOpposite>();
 				hostScript.AddComponent<MultiplierFromLanes>();
@@ -670,8 +659,7 @@ public class Objective : MonoBehaviour {
 				break;
 				
 			case ObjectiveTypes.PointsOvertake:
-				float targetOvt = TargetPoints + (TargetPoints * gCarReg.CarsByName[gPlayer.Current.Car].RatingPoints);
-				TargetPoints = Mathf.FloorToInt(targetOvt);
+				TargetPoints = Mathf.FloorToInt(TargetPoints + (TargetPoints * gCarReg.CarsByName[gPlayer.Current.Car].RatingPoints));
 				ovb = hostScript.AddComponent<OnceBonusOvertake>();
 				break;
 		}
@@ -688,8 +676,7 @@ public class Objective : MonoBehaviour {
 								break;
 				
 						case ConditionTypes.FasterAs:
-								float targetKmh = Mathf.Ceil (gCarReg.CarsByName[gPlayer.Current.Car].KmhLimit * FasterAsSpeed);
-								FasterAsSpeed = targetKmh;
+								FasterAsSpeed = Mathf.Ceil (gCarReg.CarsByName[gPlayer.Current.Car].KmhLimit * FasterAsSpeed);
 								break;
 				}
 
@@ -717,9 +704,7 @@ public class Objective : MonoBehaviour {
 						
 					MissionDisplayTypes tmpType;
 					try {
-						int sl = gSys.Cached.Slot;
-						int ind = gMissionReg.ReadSlotIndex(sl);
-						tmpType = gMissionReg.Missions[ind].Type;
+						tmpType = gMissionReg.Missions[gMissionReg.ReadSlotIndex(gSys.Cached.Slot)].Type;
 					}
 					catch {
 						tmpType = MissionDisplayTypes.Taxi;
