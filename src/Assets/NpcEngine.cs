@@ -72,36 +72,36 @@ public class NpcEngine : MonoBehaviour
 	
 	private void antiRollBarCalc ()
 	{
-		float travelL = 1.0f, travelR = 1.0f;
-		float travelB = 1.0f, travelF = 1.0f;
+		float travelFl = 1.0f, travelFr = 1.0f;
+		float travelRl = 1.0f, travelRr = 1.0f;
 		
 		if (Wheels.Fl.isGrounded)
-			travelL =  (-Wheels.Fl.wCollider.transform.InverseTransformPoint(Wheels.Fl.wHit.point).y - Wheels.Fl.wCollider.radius) / Wheels.Fl.wCollider.suspensionDistance;
+			travelFl =  (-Wheels.Fl.wCollider.transform.InverseTransformPoint(Wheels.Fl.wHit.point).y - Wheels.Fl.wCollider.radius) / Wheels.Fl.wCollider.suspensionDistance;
 		
 		if (Wheels.Fr.isGrounded)
-			travelR = (-Wheels.Fr.wCollider.transform.InverseTransformPoint(Wheels.Fr.wHit.point).y - Wheels.Fr.wCollider.radius) / Wheels.Fr.wCollider.suspensionDistance;
+			travelFr = (-Wheels.Fr.wCollider.transform.InverseTransformPoint(Wheels.Fr.wHit.point).y - Wheels.Fr.wCollider.radius) / Wheels.Fr.wCollider.suspensionDistance;
 		
-		float antiRollForce = (travelL - travelR) * Wheels.AntiRollBar;
+		float antiRollForceFront = (travelFl - travelFr) * Wheels.AntiRollBar;
 		if (Wheels.Fl.isGrounded)
-			rigidbody.AddForceAtPosition(Wheels.Fl.wCollider.transform.up * -antiRollForce, Wheels.Fl.wCollider.transform.position);
+			rigidbody.AddForceAtPosition(Wheels.Fl.wCollider.transform.up * -antiRollForceFront, Wheels.Fl.wCollider.transform.position);
 		 
 		if (Wheels.Fr.isGrounded)
-			rigidbody.AddForceAtPosition(Wheels.Fr.wCollider.transform.up * antiRollForce, Wheels.Fr.wCollider.transform.position);
+			rigidbody.AddForceAtPosition(Wheels.Fr.wCollider.transform.up * antiRollForceFront, Wheels.Fr.wCollider.transform.position);
 		
 		
 		
 		if (Wheels.Rl.isGrounded)
-			travelB =  (-Wheels.Rl.wCollider.transform.InverseTransformPoint(Wheels.Rl.wHit.point).y - Wheels.Rl.wCollider.radius) / Wheels.Rl.wCollider.suspensionDistance;
+			travelRl =  (-Wheels.Rl.wCollider.transform.InverseTransformPoint(Wheels.Rl.wHit.point).y - Wheels.Rl.wCollider.radius) / Wheels.Rl.wCollider.suspensionDistance;
 		
 		if (Wheels.Rr.isGrounded)
-			travelF = (-Wheels.Rr.wCollider.transform.InverseTransformPoint(Wheels.Rr.wHit.point).y - Wheels.Rr.wCollider.radius) / Wheels.Rr.wCollider.suspensionDistance;
+			travelRr = (-Wheels.Rr.wCollider.transform.InverseTransformPoint(Wheels.Rr.wHit.point).y - Wheels.Rr.wCollider.radius) / Wheels.Rr.wCollider.suspensionDistance;
 		
-		float antiRollForce2 = (travelB - travelF) * Wheels.AntiRollBar;
+		float antiRollForceRear = (travelRl - travelRr) * Wheels.AntiRollBar;
 		if (Wheels.Rl.isGrounded)
-			rigidbody.AddForceAtPosition(Wheels.Rl.wCollider.transform.up * -antiRollForce2, Wheels.Rl.wCollider.transform.position);
+			rigidbody.AddForceAtPosition(Wheels.Rl.wCollider.transform.up * -antiRollForceRear, Wheels.Rl.wCollider.transform.position);
 		 
 		if (Wheels.Rr.isGrounded)
-			rigidbody.AddForceAtPosition(Wheels.Rr.wCollider.transform.up * antiRollForce2, Wheels.Rr.wCollider.transform.position);
+			rigidbody.AddForceAtPosition(Wheels.Rr.wCollider.transform.up * antiRollForceRear, Wheels.Rr.wCollider.transform.position);
 	}
 	
 	public void SwitchWheelSuspension (bool state)

@@ -16,27 +16,27 @@ public class NpcFx : MonoBehaviour
 	private bool brake, reverse;
 	public bool canGlow = false;
 	
-	private NpcEngine e;
+	private NpcEngine engine;
 	
 	void Start ()
 	{
-		e = GetComponent<NpcEngine>();
+		engine = GetComponent<NpcEngine>();
 	}
 	
 	void Update ()
 	{
-		if (this.e.Brake >= 0.2f && !brake) {
+		if (engine.Brake >= 0.2f && !brake) {
 			BrakeLights.enabled = brake = true;
 		}
-		else if (this.e.Brake < 0.1f && brake) {
+		else if (engine.Brake < 0.1f && brake) {
 			BrakeLights.enabled = brake = false;
 		}
 		
 		if (ReverseLights) {
-			if (this.e.Reverse && !reverse) {
+			if (engine.Reverse && !reverse) {
 				ReverseLights.enabled = reverse = true;
 			}
-			else if(!this.e.Reverse && reverse) {
+			else if(!engine.Reverse && reverse) {
 				ReverseLights.enabled = reverse = false;
 			}
 		}

@@ -30,7 +30,7 @@ public class NpcPolice : MonoBehaviour
 	private NpcEngine engine;
 	private NpcFx fx;
 	private NpcPoliceFx fxExtra;
-	private TileProperties currenTile;
+	private TileProperties currentTile;
 	private NpcWaypoint waypoint;
 
 	private WorldPoliceControl policeControl;
@@ -130,8 +130,8 @@ public class NpcPolice : MonoBehaviour
 		bool copLooksAtPlayer = Mathf.Abs(Mathf.DeltaAngle(Navi.me.rotation.eulerAngles.y, Navi.player.rotation.eulerAngles.y)) < 89;
 		if (ptmDist > 20) {
 			if (!playerLooksAtMe) {
-				float zamezka = 2.5f - 2 * Mathf.Clamp01(1 - ptmDist / 10);
-				Navi.target = Navi.player.position + (playerLooksAtLeft ? Navi.player.right * zamezka : -Navi.player.right * zamezka);
+				float blockOffset = 2.5f - 2 * Mathf.Clamp01(1 - ptmDist / 10);
+				Navi.target = Navi.player.position + (playerLooksAtLeft ? Navi.player.right * blockOffset : -Navi.player.right * blockOffset);
 				wantedSpeed = ptmDist > 30 ? 200 : (player_speed + 10) * 2 - player_speed * Mathf.Clamp01(1 - ptmDist / 10);
 			} else if (copLooksAtPlayer) {
 				Navi.target = Navi.me.position + Navi.me.forward * 10;
@@ -141,8 +141,8 @@ public class NpcPolice : MonoBehaviour
 				wantedSpeed = Mathf.Max(10, 30 - ptmDist);
 			}
 		} else {
-			float zamezka = 2.5f - 2 * Mathf.Clamp01(1 - ptmDist / 10);
-			Navi.target = Navi.player.position + (playerLooksAtLeft ? Navi.player.right * zamezka : -Navi.player.right * zamezka);
+			float blockOffset = 2.5f - 2 * Mathf.Clamp01(1 - ptmDist / 10);
+			Navi.target = Navi.player.position + (playerLooksAtLeft ? Navi.player.right * blockOffset : -Navi.player.right * blockOffset);
 			wantedSpeed = ptmDist > 30 ? 200 : (player_speed + 10) * 2 - player_speed * Mathf.Clamp01(1 - ptmDist / 10);
 		}
 		
@@ -215,11 +215,11 @@ public class NpcPolice : MonoBehaviour
 		if (Physics.Raycast(Navi.rayPointC.position, -Navi.rayPointC.up, out Navi.hitDown, 50) &&
 			Navi.hitDown.collider && Navi.hitDown.collider.transform.parent &&
 			Navi.hitDown.collider.transform.parent.GetComponent<TileProperties>()) {
-			currenTile = Navi.hitDown.collider.transform.parent.GetComponent<TileProperties>();
-			if (currenTile) {
+			currentTile = Navi.hitDown.collider.transform.parent.GetComponent<TileProperties>();
+			if (currentTile) {
 				int slot = 0;
 				// move forward
-				if (currenTile.AllWaypoints.Count > 0) {
+				if (currentTile.AllWaypoints.Count > 0) {
 					if (waypoint) {
 						if (waypoint.NextChainLink) {
 							waypoint = waypoint.NextChainLink;
@@ -230,8 +230,8 @@ public class NpcPolice : MonoBehaviour
 						}
 					} else {
 						// grab first 'free' waypoint
-						for (int i = 0; i < currenTile.AllWaypoints.Count; i++) {
-							NpcWaypoint currentT = currenTile.AllWaypoints[i];
+						for (int i = 0; i < currentTile.AllWaypoints.Count; i++) {
+							NpcWaypoint currentT = currentTile.AllWaypoints[i];
 							if (!currentT.locked) {
 								waypoint = currentT;
 								waypoint.locked = true;
@@ -265,7 +265,7 @@ public class NpcPolice : MonoBehaviour
 				}
 			}
 		} else {
-			MonoBehaviour.print(currenTile);
+			MonoBehaviour.print(currentTile);
 		}
 	}
 	

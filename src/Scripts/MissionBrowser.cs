@@ -299,11 +299,11 @@ public class MissionBrowser : MonoBehaviour
 		List<CarCategory> ownedCarsCat = new List<CarCategory>();
 
 		// get all owned categories
-		foreach( CarName ITarget in gCarReg.CarsByName.Keys )
+		foreach( CarName car in gCarReg.CarsByName.Keys )
 		{
-			if( gPlayer.IsCarOwned( ITarget ) && !ownedCarsCat.Contains( gCarReg.CarsByName[ ITarget ].Category ) )
+			if( gPlayer.IsCarOwned( car ) && !ownedCarsCat.Contains( gCarReg.CarsByName[ car ].Category ) )
 			{
-				ownedCarsCat.Add( gCarReg.CarsByName[ ITarget ].Category );
+				ownedCarsCat.Add( gCarReg.CarsByName[ car ].Category );
 			}
 		}
 

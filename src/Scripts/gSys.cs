@@ -35,16 +35,16 @@ public static class gSys {
 	
 	public static int IndexOfSmallestValue(float[] values) {
 		float smallest = values[0];
-		int tarjectId = 0;
+		int smallestIndex = 0;
 		
 		for(int i = 1, count = values.Length; i < count; ++i) {
 			if(values[i] < smallest) { 
 				smallest = values[i]; 
-				tarjectId = i;
+				smallestIndex = i;
 			}
 		}
 		
-		return tarjectId;
+		return smallestIndex;
 	}
 	
 	public static int TileNameToSourceId(string name)

@@ -42,8 +42,8 @@ public class NpcPoliceFx : MonoBehaviour {
 	}
 	
 	void align(){
-        Quaternion NpcYaw = Quaternion.Euler(Cam.eulerAngles.x, Cam.eulerAngles.y, Cam.eulerAngles.z);
-		SirenLeft.transform.rotation = SirenRight.transform.rotation = NpcYaw;
+        Quaternion camRotation = Quaternion.Euler(Cam.eulerAngles.x, Cam.eulerAngles.y, Cam.eulerAngles.z);
+		SirenLeft.transform.rotation = SirenRight.transform.rotation = camRotation;
     }
 	
 	void sirenMode(Mode setMode){

@@ -26,11 +26,11 @@ public class UiShwubble : MonoBehaviour {
 		
 		if(ActualPositionIsTarget) TargetPosition = (AlongAxis == ShwubbleAxis.Horizontal)? my.position.x : my.position.y;
 		if(AnimateLocal){
-			float b = (AlongAxis == ShwubbleAxis.Horizontal)? 
+			float parentOffset = (AlongAxis == ShwubbleAxis.Horizontal)? 
 				(transform.parent)? transform.parent.position.x : 0 : 
 				(transform.parent)? transform.parent.position.y : 0;
-			StartPosition += b;
-			if(!ActualPositionIsTarget) TargetPosition += b;
+			StartPosition += parentOffset;
+			if(!ActualPositionIsTarget) TargetPosition += parentOffset;
 		}
 		
 		if(AlongAxis == ShwubbleAxis.Horizontal) transform.position = new Vector3(StartPosition, my.position.y, my.position.z);

@@ -156,10 +156,10 @@ public class CameraController : MonoBehaviour {
 		            currentYawRotationAngle = Mathf.LerpAngle(currentYawRotationAngle, wantedYawRotationAngle, rotationDamping * Time.deltaTime);
 		            currentHeight = Mathf.Lerp(currentHeight, wantedHeight, heightDamping * Time.deltaTime);
 
-		            Quaternion currentRotation1 = Quaternion.Euler(0.0f, currentYawRotationAngle, 0.0f);
+		            Quaternion reverseRotation = Quaternion.Euler(0.0f, currentYawRotationAngle, 0.0f);
 					
 		            myTransform.position = camTarget.position;
-		            myTransform.position -= currentRotation1 * Vector3.forward * ReverseValues.Distance;
+		            myTransform.position -= reverseRotation * Vector3.forward * ReverseValues.Distance;
 		            myTransform.position = new Vector3(myTransform.position.x, currentHeight, myTransform.position.z);
 
 		            myTransform.LookAt(new Vector3(camTarget.position.x, camTarget.position.y + ReverseValues.Height + ReverseValues.Pitch, camTarget.position.z));

@@ -33,9 +33,9 @@ public class TileSpawnPoint : MonoBehaviour {
             return;
         }
 		wtManager.staticPoints.Add(this);
-		bool Vértical = wtManager.TileSources[AssociatedIndex].GetComponent<TileProperties>().IsVertical;
+		bool vertical = wtManager.TileSources[AssociatedIndex].GetComponent<TileProperties>().IsVertical;
 		
-		fixedPoint = transform.position + (Vértical ? transform.forward : transform.right) * 50f;
+		fixedPoint = transform.position + (vertical ? transform.forward : transform.right) * 50f;
 		showFixedPos(fixedPoint);
 	}
 	

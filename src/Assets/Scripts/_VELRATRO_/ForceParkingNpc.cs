@@ -28,11 +28,11 @@ public class ForceParkingNpc : MonoBehaviour {
 		}
 	}
 	void callParkingCar() {
-		Vector3 newPos = Random.insideUnitSphere*0.35f;
-		Vector3 newPos2 = my.position + new Vector3(newPos.x, 0, newPos.z);
+		Vector3 noise = Random.insideUnitSphere*0.35f;
+		Vector3 point = my.position + new Vector3(noise.x, 0, noise.z);
 		Quaternion q = my.rotation * Quaternion.AngleAxis(Random.Range(-3f, 3f), Vector3.up);
 		int r = Random.Range(0, wpc.availableCars.Length);
-		GameObject go = (GameObject)Instantiate(wpc.availableCars[r], newPos2, q);
+		GameObject go = (GameObject)Instantiate(wpc.availableCars[r], point, q);
 		ParkingCar = go.GetComponent<NpcParker>();
 		ParkingCar.ExternalControl = true;
 	}

@@ -26,7 +26,7 @@ public class PauseMenuController : MonoBehaviour
     private bool                            sendIn = true;
     private float                           currentTimeOffset;
     private Vector3                         posHeadlineIn = new Vector3(0.5f, 0.85f, 6f);
-    private Vector3                         posHealineOut = new Vector3(1.5f, 0.85f, 6f);
+    private Vector3                         posHeadlineOut = new Vector3(1.5f, 0.85f, 6f);
     private Vector3                         posCaptionIn = new Vector3(0.5f, 0.85f, 7f);
     private Vector3                         posCaptionOut = new Vector3(1.5f, 0.85f, 7f);    
     private Vector3                         posResumeIn, posResumeOut;
@@ -93,7 +93,7 @@ public class PauseMenuController : MonoBehaviour
                 break;
         }
 
-        Headline.transform.position = posHealineOut;
+        Headline.transform.position = posHeadlineOut;
         caption.transform.position = posCaptionOut;
 
         StartCoroutine(pauseNextFrame());
@@ -205,7 +205,7 @@ public class PauseMenuController : MonoBehaviour
 
             if(shootIn)
             {
-                Headline.transform.position = Vector3.Lerp(posHealineOut, posHeadlineIn, preTime * 4f);
+                Headline.transform.position = Vector3.Lerp(posHeadlineOut, posHeadlineIn, preTime * 4f);
                 caption.transform.position = Vector3.Lerp(posCaptionOut, posCaptionIn, (preTime - 0.15f) * 3f);
 
                 Overlay.color = Color.Lerp(new Color(0.5f, 0.5f, 0.5f, 0f), new Color(0.5f, 0.5f, 0.5f, 0.5f), preTime * 2f);
@@ -222,7 +222,7 @@ public class PauseMenuController : MonoBehaviour
             }
             else
             {
-                Headline.transform.position = Vector3.Lerp(posHeadlineIn, posHealineOut, preTime * 4f);
+                Headline.transform.position = Vector3.Lerp(posHeadlineIn, posHeadlineOut, preTime * 4f);
                 caption.transform.position = Vector3.Lerp(posCaptionIn, posCaptionOut, (preTime - 0.15f) * 3f);
 
                 Overlay.color = Color.Lerp(new Color(0.5f, 0.5f, 0.5f, 0.5f), new Color(0.5f, 0.5f, 0.5f, 0f), (preTime - 0.4f) * 3f);

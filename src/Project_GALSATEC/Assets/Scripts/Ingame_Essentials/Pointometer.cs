@@ -38,9 +38,9 @@ public class Pointometer : MonoBehaviour
         originalRect = PointBase.pixelInset;
     }
 
-	public void setScore(int factor)
+	public void setScore(int score)
 	{
-        Points.text = factor.ToString("N0").Replace(",",".");
+        Points.text = score.ToString("N0").Replace(",",".");
 	}
     public void setMultiplier(float factor)
     {

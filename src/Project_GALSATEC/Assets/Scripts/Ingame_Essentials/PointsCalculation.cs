@@ -20,7 +20,7 @@ public class PointsCalculation : MonoBehaviour
     private MultiplierFromSpeed     mulSpeed;
     private MultiplierFromLanes     mulLanes;
     private MultiplierFromOpposite  mulOpposite;
-    private MultiplierFromOvertake  mulOverake;
+    private MultiplierFromOvertake  mulOvertake;
 
     // + Points - References
     private OnceBonusOvertake       onceOvertake;
@@ -50,7 +50,7 @@ public class PointsCalculation : MonoBehaviour
             mulOpposite = GetComponent<MultiplierFromOpposite>();
 
         if (FindObjectOfType<MultiplierFromOvertake>())
-            mulOverake = GetComponent<MultiplierFromOvertake>();
+            mulOvertake = GetComponent<MultiplierFromOvertake>();
 
         if (FindObjectOfType<OnceBonusOvertake>())
             onceOvertake = GetComponent<OnceBonusOvertake>();
@@ -70,7 +70,7 @@ public class PointsCalculation : MonoBehaviour
         float fromSpeed         = 0f;
         float fromLanes         = 0f;
         float fromOpposite      = 0f;
-        float fromExcitemant    = 0f;
+        float fromExcitement    = 0f;
 
         if(mulSpeed)
             fromSpeed = mulSpeed.FinalMultiplier;
@@ -84,7 +84,7 @@ public class PointsCalculation : MonoBehaviour
         // Accumulate Multipliers
         finalMultiplier = (gp.driveOnSidewalk)
                           ? 0f
-                          : fromSpeed + fromLanes + fromOpposite + fromExcitemant;
+                          : fromSpeed + fromLanes + fromOpposite + fromExcitement;
 
         // Calculate Points
         pointsThisFrame = Vector3.Distance(gp.pTrans.position, pLastPos);
@@ -102,8 +102,8 @@ public class PointsCalculation : MonoBehaviour
             pointsTotal += onceOvertake.QueuedPoints;
 
             // Shoot calculated Experience to Multiplier
-            if (mulOverake)
-                mulOverake.InputExperience = onceOvertake.QueuedPoints;
+            if (mulOvertake)
+                mulOvertake.InputExperience = onceOvertake.QueuedPoints;
 
             // Reset State
             onceOvertake.QueuedPoints = 0;
