@@ -39,7 +39,7 @@ public static class gPlayer {
 	
 	public static void SetCarSeat(CarName car)
 	{
-		if(car > CarName.None) {
+		if((int)car > 0) {
 			if(IsCarOwned(car)) { 
 				int value = (int)car; 
 				string mod = gEncrypt.ToDB(gEncrypt.EncryptINT(value)); 

@@ -129,8 +129,8 @@ public class wsSceneGlow : MonoBehaviour
 
 	void ApplyIntensity()
 	{
-		Color scribe = new Color(color.r * Intensity.current, color.g * Intensity.current, color.b * Intensity.current, 0f);
-		material.SetColor("_TintColor", scribe);
+		Color tint = new Color(color.r * Intensity.current, color.g * Intensity.current, color.b * Intensity.current, 0f);
+		material.SetColor("_TintColor", tint);
 	}
 		
 	bool autoActiveState = true;
